@@ -1,0 +1,125 @@
+using UnityEngine;
+
+/// <summary>
+/// Another subset of laser for Boss61Pattern12
+/// </summary>
+public class Boss61Laser22 : BossBasicLaser
+{
+	#region Fields
+
+	// Bullet speed
+	private float BULLET_SPEED = 75f;
+
+	// Distance between each bullets
+	private float SPAWN_DISTANCE_STEP = 150f;
+
+	/// <summary>
+	/// Every shot is pushed a fixed 50 units further out, on both sides, so the two sides are not
+	/// staggered as in Laser12.
+	/// </summary>
+	private float OFFSET = 50f;
+
+	private float _spawnDistance;
+
+	private int _bulletFrame;
+
+	#endregion
+
+	#region Methods
+
+	protected override void Awake()
+	{
+		base.Awake();
+
+		// Decrease bullet spawn frequency for easier difficulties
+		if (SaveDataManager.GeneralData.CurrentDifficulty == Difficulty.Easy)
+			SPAWN_DISTANCE_STEP = 250f;
+		else if (SaveDataManager.GeneralData.CurrentDifficulty == Difficulty.Normal)
+			SPAWN_DISTANCE_STEP = 200f;
+	}
+
+	public void ShootBullet(bool up)
+	{
+		const float bulletDistance = 100f;
+
+		Vector2 laserDirection = new Vector2(Mathf.Cos(Rotation * Mathf.Deg2Rad), Mathf.Sin(Rotation * Mathf.Deg2Rad));
+		Vector2 bulletDirection;
+
+		if (up) bulletDirection = new Vector2(Mathf.Cos((Rotation + 90) * Mathf.Deg2Rad), Mathf.Sin((Rotation + 90) * Mathf.Deg2Rad));
+		else bulletDirection = new Vector2(Mathf.Cos((Rotation - 90) * Mathf.Deg2Rad), Mathf.Sin((Rotation - 90) * Mathf.Deg2Rad));
+
+		float bulletRotation = Mathf.Atan2(bulletDirection.y, bulletDirection.x) * Mathf.Rad2Deg;
+
+		// The first bullet sits 150–169 units out; no bullets are fired if the laser is shorter.
+		_spawnDistance = bulletDistance + Random.Range(0, 20) + OFFSET;
+		while (_spawnDistance < LaserSize.x)
+		{
+			Spawn("BossBulletBasic", 64, bulletDirection,
+				bulletRotation, Position + laserDirection * _spawnDistance, BULLET_SPEED);
+			_spawnDistance += SPAWN_DISTANCE_STEP;
+		}
+	}
+
+	/// <summary>
+	/// This override does not call the base and only sets 0.1 s ease times.
+	/// </summary>
+	protected override void OnCreateObject()
+	{
+		_activateDuration = 0.1f;
+		_deactivateDuration = 0.1f;
+	}
+
+	protected override void DeactivateLaser(float deltaTime)
+	{
+		if (_easePercentage < 1.0f)
+		{
+			// Multiplies by GlobalSpeedMultiplier; the caller's deltaTime may already be scaled.
+			_easePercentage += (deltaTime / _deactivateDuration) * TimeManager.GlobalSpeedMultiplier;
+
+			float percentage = Easing.EaseOut(_easePercentage, EasingType.Sine);
+
+			float currentLaserHeight = MathHelper.Lerp(_currentLaserWidth, 1, percentage);
+			LaserSize = new Vector2(LaserSize.x, currentLaserHeight);
+
+			percentage = Easing.EaseOut(_easePercentage, EasingType.Linear);
+			float alphaTween = MathHelper.Lerp(1, 0, percentage);
+			LaserBullet.Alpha = alphaTween;
+		}
+		else
+		{
+			_easePercentage = 0.0f;
+			// Beam first, then the orb fade.
+			_laserState = DeactivateOrb;
+		}
+	}
+
+	protected override void DeactivateOrb(float deltaTime)
+	{
+		if (_easePercentage < 1.0f)
+		{
+			_easePercentage += (deltaTime / _deactivateDuration) * TimeManager.GlobalSpeedMultiplier;
+
+			float percentage = Easing.EaseOut(_easePercentage, EasingType.Sine);
+
+			float currentScale = MathHelper.Lerp(_currentOrbWidth, 0.02f, percentage);
+
+			LaserOrb.Scale = new Vector2(currentScale, currentScale);
+
+			percentage = Easing.EaseOut(_easePercentage, EasingType.Linear);
+			float alphaTween = MathHelper.Lerp(1.0f, 0.0f, percentage);
+			LaserOrb.Alpha = alphaTween;
+
+		}
+		else
+		{
+			_laserState = null;
+
+			// Runs OnDestroyObject by hand before the object is deactivated.
+			OnDestroyObject();
+
+			m_cachedGameobject.SetActive(false);
+		}
+	}
+
+	#endregion
+}

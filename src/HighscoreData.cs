@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class HighscoreData
+{
+	public string Name;
+	public int Score;
+}

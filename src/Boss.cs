@@ -220,7 +220,7 @@ public class Boss : Enemy
             // listeners run.
             ScoreManager.AddScore(_healthBuffer * 20);
             ScreenFlash.Flash();
-            EnemyBullet.ClearBullets(deathCounter: true);
+            EnemyBullet.ClearBullets(true);
 
             _currentWaveIndex++;
 
@@ -274,7 +274,7 @@ public class Boss : Enemy
     /// </summary>
     protected void die() {
         ScreenFlash.Flash();
-        EnemyBullet.ClearBullets(deathCounter: true);
+        EnemyBullet.ClearBullets(true);
         _isDead = true;
         _bossState = new StateMachine(Dead);
         HUDManager.SetHUDVisibility(false);

@@ -161,7 +161,7 @@ public class Boss22 : Boss
         });
         _bombTimer.Start();
 
-        _speakRespondTimer = new Timer(0.75f);
+        _speakRespondTimer = new Timer(0.75f, null);
         _speakRespondTimer.Start();
         // The first wave uses Speak1, a fixed one-time line; later waves switch to SpeakRegular.
         _speakState += Speak1;

@@ -88,14 +88,14 @@ public class Boss41Pattern11 : BossWavePattern
 	{
 		// Subscribed only once, and ResetCrack unsubscribes itself, so the crack is reset on a
 		// single wave change.
-		OnWaveChange += ResetCrack;
+		Boss.OnWaveChange += ResetCrack;
 	}
 	
 	private void ResetCrack()
 	{
 		(_ownerBoss as Boss41).Crack.Sprite.spriteId = 0;
 		(_ownerBoss as Boss41).Crack.CachedGameObject.SetActive(false);
-		OnWaveChange -= ResetCrack;
+		Boss.OnWaveChange -= ResetCrack;
 	}
 
 	protected override void UpdatePattern (float deltaTime)

@@ -158,14 +158,14 @@ public class Boss41Pattern21 : BossWavePattern
 		_crack.Depth = -305f;
 		_crack.CachedGameObject.SetActive(false);
 		
-		OnWaveChange += ResetCrack;
+		Boss.OnWaveChange += ResetCrack;
 	}
 	
 	private void ResetCrack()
 	{
 		(_ownerBoss as Boss41).Crack.Sprite.spriteId = 0;
 		(_ownerBoss as Boss41).Crack.CachedGameObject.SetActive(false);
-		OnWaveChange -= ResetCrack;
+		Boss.OnWaveChange -= ResetCrack;
 	}
 	
 	public override void Initialize()

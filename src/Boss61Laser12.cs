@@ -57,7 +57,7 @@ public class Boss61Laser12 : BossBasicLaser
 		// No bullets are fired when the laser is shorter than the start distance.
 		while (_spawnDistance < LaserSize.x)
 		{
-			Spawn("BossBulletBasic", 64, bulletDirection,
+			EnemyBullet.Spawn("BossBulletBasic", 64, bulletDirection,
 				bulletRotation, Position + laserDirection * _spawnDistance, BULLET_SPEED);
 			_spawnDistance += SPAWN_DISTANCE_STEP;
 		}

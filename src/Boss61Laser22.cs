@@ -54,7 +54,7 @@ public class Boss61Laser22 : BossBasicLaser
 		_spawnDistance = bulletDistance + Random.Range(0, 20) + OFFSET;
 		while (_spawnDistance < LaserSize.x)
 		{
-			Spawn("BossBulletBasic", 64, bulletDirection,
+			EnemyBullet.Spawn("BossBulletBasic", 64, bulletDirection,
 				bulletRotation, Position + laserDirection * _spawnDistance, BULLET_SPEED);
 			_spawnDistance += SPAWN_DISTANCE_STEP;
 		}

@@ -43,6 +43,7 @@ public class GameManager : MonoBehaviour
 	private float m_barrierTimeRemaining;
 	
 	public string[] StageTitles;
+	public static Vector2 DefaultResolution = new Vector2(960, 640);
 #endregion
 	
 	public GameManager()
@@ -508,8 +509,8 @@ public class GameManager : MonoBehaviour
 				// Extra 1
 				if (currentDifficulty == Difficulty.Hard)
 				{
-					shouldUnlockRakyan = SaveDataManager.GeneralData.RakyanStatus[(int)RakyanType.Takyskaas] ? -1 : 3;
-					SaveDataManager.GeneralData.RakyanStatus[(int)RakyanType.Takyskaas] = true;
+					shouldUnlockRakyan = SaveDataManager.GeneralData.RakyanStatus[(int)RakyanType.Aruna] ? -1 : 3;
+					SaveDataManager.GeneralData.RakyanStatus[(int)RakyanType.Aruna] = true;
 
 					if (!SaveDataManager.GeneralData.IsSpecialUsed)
 					{
@@ -531,8 +532,8 @@ public class GameManager : MonoBehaviour
 					SaveDataManager.GeneralData.PediaStatus[25] = true;
 
 					// Uses Rakyan S
-					shouldUnlockRakyan = SaveDataManager.GeneralData.RakyanStatus[(int)RakyanType.Takyskaas] ? -1 : 3;
-					SaveDataManager.GeneralData.RakyanStatus[(int)RakyanType.Takyskaas] = true;
+					shouldUnlockRakyan = SaveDataManager.GeneralData.RakyanStatus[(int)RakyanType.Aruna] ? -1 : 3;
+					SaveDataManager.GeneralData.RakyanStatus[(int)RakyanType.Aruna] = true;
 
 					if (!SaveDataManager.GeneralData.IsSpecialUsed)
 					{

@@ -1,0 +1,4 @@
+/// <summary>
+/// Called when the player is hit.
+/// </summary>
+public delegate void HitDelegate();

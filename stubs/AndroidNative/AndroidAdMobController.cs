@@ -1,0 +1,20 @@
+// Stand-in for the Android Native plug-in's AdMob controller. There is no ad network here:
+// loading an interstitial answers at once that it failed to load, and showing one shows nothing.
+public class AndroidAdMobController : SA_Singleton<AndroidAdMobController>
+{
+	private string m_interstitialUnitId;
+
+	public void Init(string adUnitId)
+	{
+		m_interstitialUnitId = adUnitId;
+	}
+
+	public void LoadInterstitialAd()
+	{
+		dispatch("on_interstitial_ad_failed_loading");
+	}
+
+	public void ShowInterstitialAd()
+	{
+	}
+}

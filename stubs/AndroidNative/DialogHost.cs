@@ -1,0 +1,53 @@
+// Host side of the Android Native stand-in (namespace Headless, not part of the plug-in): the
+// start's `answer N` and tests press pop-up buttons here, and switch the stand-in device offline.
+using System.Collections.Generic;
+
+namespace Headless
+{
+	public static class Dialogs
+	{
+		private static readonly List<AndroidPopUpBase> s_open = new List<AndroidPopUpBase>();
+
+		/// <summary>Title of the most recently opened pop-up still open, or null.</summary>
+		public static string OpenTitle
+		{
+			get
+			{
+				AndroidPopUpBase top = Top();
+				return top == null ? null : top.Title;
+			}
+		}
+
+		/// <summary>
+		/// Presses button N (0-based, as printed) of the most recently opened pop-up still open: it
+		/// closes and dispatches "complete". False if none is open or it has no button N.
+		/// </summary>
+		public static bool Answer(int button)
+		{
+			AndroidPopUpBase top = Top();
+			if (top == null || button < 0 || button >= top.ButtonCount)
+				return false;
+			s_open.Remove(top);
+			top.Press(button);
+			return true;
+		}
+
+		internal static void Opened(AndroidPopUpBase popUp)
+		{
+			s_open.Add(popUp);
+		}
+
+		// A pop-up whose object was destroyed (by a level load) can no longer answer; it is dropped.
+		private static AndroidPopUpBase Top()
+		{
+			s_open.RemoveAll(p => p == null);
+			return s_open.Count == 0 ? null : s_open[s_open.Count - 1];
+		}
+	}
+
+	public static class Device
+	{
+		/// <summary>Whether the stand-in device has internet (true unless the host sets it off).</summary>
+		public static bool Online { get; set; } = true;
+	}
+}

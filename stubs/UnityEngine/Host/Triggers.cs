@@ -1,0 +1,92 @@
+// Host side of the headless Unity 4 stand-in: each frame, overlapping enabled box colliders on active objects get
+// OnTriggerEnter/Stay/Exit (OnCollision* when neither is a trigger) on every script of both objects. Boxes are
+// compared in x and y (the play field is flat); layers whose collision is ignored are kept apart.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Headless
+{
+  internal static class Triggers
+  {
+    private static Dictionary<long, Collider[]> s_touching = new Dictionary<long, Collider[]>();
+    private static readonly Dictionary<Collider, int> s_ids = new Dictionary<Collider, int>();
+
+    private struct Box
+    {
+      public Collider Collider;
+      public int Id;
+      public float MinX, MaxX, MinY, MaxY;
+    }
+
+    public static void Clear()
+    {
+      s_touching.Clear();
+      s_ids.Clear();
+    }
+
+    private static bool Live(Collider c)
+    {
+      return !c.m_destroyed && c.m_enabled && c.gameObject.activeInHierarchy;
+    }
+
+    public static void Step()
+    {
+      List<Box> boxes = new List<Box>();
+      foreach (GameObject go in Engine.SceneObjects())
+      {
+        if (!go.activeInHierarchy) continue;
+        foreach (Component comp in go.m_components)
+        {
+          Collider c = comp as Collider;
+          if (c == null || !Live(c)) continue;
+          int id;
+          if (!s_ids.TryGetValue(c, out id)) s_ids[c] = id = s_ids.Count + 1;
+          Bounds b = c.bounds;
+          boxes.Add(new Box { Collider = c, Id = id, MinX = b.min.x, MaxX = b.max.x, MinY = b.min.y, MaxY = b.max.y });
+        }
+      }
+      boxes.Sort((a, b) => a.MinX.CompareTo(b.MinX));
+
+      Dictionary<long, Collider[]> now = new Dictionary<long, Collider[]>();
+      for (int i = 0; i < boxes.Count; i++)
+      {
+        for (int j = i + 1; j < boxes.Count && boxes[j].MinX <= boxes[i].MaxX; j++)
+        {
+          Box a = boxes[i], b = boxes[j];
+          if (a.MinY > b.MaxY || b.MinY > a.MaxY || a.Collider.gameObject == b.Collider.gameObject) continue;
+          if (Physics.GetIgnoreLayerCollision(a.Collider.gameObject.layer, b.Collider.gameObject.layer)) continue;
+          if (a.Id > b.Id) { Box t = a; a = b; b = t; }
+          now[((long)a.Id << 32) | (uint)b.Id] = new[] { a.Collider, b.Collider };
+        }
+      }
+
+      Dictionary<long, Collider[]> before = s_touching;
+      s_touching = now;
+      foreach (KeyValuePair<long, Collider[]> p in now)
+        Notify(p.Value[0], p.Value[1], before.ContainsKey(p.Key) ? "Stay" : "Enter");
+      foreach (KeyValuePair<long, Collider[]> p in before)
+        if (!now.ContainsKey(p.Key) && Live(p.Value[0]) && Live(p.Value[1])) Notify(p.Value[0], p.Value[1], "Exit");
+    }
+
+    private static void Notify(Collider a, Collider b, string phase)
+    {
+      bool trigger = a.isTrigger || b.isTrigger;
+      Send(a, b, trigger, phase);
+      Send(b, a, trigger, phase);
+    }
+
+    private static void Send(Collider self, Collider other, bool trigger, string phase)
+    {
+      string name = (trigger ? "OnTrigger" : "OnCollision") + phase;
+      object arg = trigger ? (object)other : new Collision { collider = other };
+      foreach (Component c in self.gameObject.m_components.ToArray())
+      {
+        if (!(c is MonoBehaviour) || c.m_destroyed) continue;
+        System.Reflection.MethodInfo m = Messages.Find(c.GetType(), name);
+        if (m == null) continue;
+        Engine.Call(c, () => m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg }));
+      }
+    }
+  }
+}

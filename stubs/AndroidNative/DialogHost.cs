@@ -8,16 +8,6 @@ namespace Headless
 	{
 		private static readonly List<AndroidPopUpBase> s_open = new List<AndroidPopUpBase>();
 
-		/// <summary>Title of the most recently opened pop-up still open, or null.</summary>
-		public static string OpenTitle
-		{
-			get
-			{
-				AndroidPopUpBase top = Top();
-				return top == null ? null : top.Title;
-			}
-		}
-
 		/// <summary>
 		/// Presses button N (0-based, as printed) of the most recently opened pop-up still open: it
 		/// closes and dispatches "complete". False if none is open or it has no button N.

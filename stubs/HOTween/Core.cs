@@ -16,8 +16,6 @@ namespace Holoville.HOTween.Core
         /// <summary>Kill this when it completes (default true).</summary>
         public bool autoKillOnComplete { get; set; } = true;
 
-        public bool isPaused { get { return paused; } }
-        public bool isComplete { get { return complete; } }
         public bool destroyed { get { return killed; } }
 
         public void Play()

@@ -21,8 +21,6 @@ namespace UnityEngine
       }
     }
 
-    public static string loadedLevelName { get { return Headless.Engine.LevelName; } }
-
     /// <summary>At the end of the frame every object is destroyed and Levels/name.json is loaded.</summary>
     public static void LoadLevel(string name) { Headless.Engine.RequestLevel(name); }
 
@@ -64,22 +62,15 @@ namespace UnityEngine
     public static void Save() { File.WriteAllText(s_file ?? Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonConvert.SerializeObject(Values)); }
 
     public static void SetInt(string key, int value) { Set(key, value); }
-    public static void SetFloat(string key, float value) { Set(key, value); }
     public static void SetString(string key, string value) { Set(key, value); }
-    public static int GetInt(string key) { return GetInt(key, 0); }
     public static int GetInt(string key, int defaultValue) { object v; return Values.TryGetValue(key, out v) && !(v is string) ? Convert.ToInt32(v) : defaultValue; }
-    public static float GetFloat(string key, float defaultValue) { object v; return Values.TryGetValue(key, out v) && !(v is string) ? Convert.ToSingle(v) : defaultValue; }
-    public static string GetString(string key) { return GetString(key, ""); }
     public static string GetString(string key, string defaultValue) { object v; return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
-    public static bool HasKey(string key) { return Values.ContainsKey(key); }
     public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-    public static void DeleteAll() { Values.Clear(); Save(); }
   }
 
   public static class Debug
   {
     public static void Log(object message) { Console.WriteLine(message); }
-    public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
     public static void LogError(object message) { Console.WriteLine("Error: " + message); }
   }
 

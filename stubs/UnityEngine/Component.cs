@@ -67,19 +67,11 @@ namespace UnityEngine
       return c;
     }
 
-    public void StopCoroutine(IEnumerator routine)
-    {
-      foreach (Coroutine c in m_coroutines)
-        if (c.m_routine == routine) c.m_done = true;
-    }
-
     public void StopAllCoroutines()
     {
       foreach (Coroutine c in m_coroutines) c.m_done = true;
       m_coroutines.Clear();
     }
-
-    public static void print(object message) { Debug.Log(message); }
   }
 
   public class YieldInstruction { }

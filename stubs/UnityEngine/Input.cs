@@ -38,7 +38,6 @@ namespace UnityEngine
     public string text;
     public bool active;
     public bool done;
-    public bool wasCanceled;
 
     public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert)
     {

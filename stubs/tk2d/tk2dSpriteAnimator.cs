@@ -87,9 +87,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
     }
 
     public tk2dSpriteAnimationClip DefaultClip { get { return Library.GetClipById(defaultClipId); } }
-    public tk2dSpriteAnimationClip CurrentClip { get { return m_clip; } }
     public bool Playing { get { return m_playing; } }
-    public bool Paused { get { return m_paused; } set { m_paused = value; } }
 
     public bool IsPlaying(string clipName) { return m_playing && m_clip != null && m_clip.name == clipName; }
 

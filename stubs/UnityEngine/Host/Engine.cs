@@ -187,9 +187,10 @@ namespace Headless
     internal static void Report(Exception e)
     {
       while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-      string where = "";
-      foreach (string line in (e.StackTrace ?? "").Split('\n'))
-        if (line.Contains(" in ") || line.Trim().StartsWith("at ")) { where = line.Trim(); break; }
+      // The first frame in the game's own scripts tells where, else the first frame.
+      string[] frames = (e.StackTrace ?? "").Split('\n');
+      string where = Array.Find(frames, f => f.Contains("/src/")) ?? frames[0];
+      where = where.Trim();
       Console.WriteLine("Exception: " + e.GetType().Name + ": " + e.Message + " " + where);
     }
     #endregion

@@ -34,22 +34,3 @@ namespace UnityEngine
     public Transform transform { get { return collider.transform; } }
   }
 }
-
-namespace UnityEngine
-{
-  /// <summary>Unity's layer collision matrix: pairs of layers whose colliders never meet.</summary>
-  public static class Physics
-  {
-    private static readonly bool[,] s_ignored = new bool[32, 32];
-
-    public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
-    {
-      s_ignored[layer1, layer2] = ignore;
-      s_ignored[layer2, layer1] = ignore;
-    }
-
-    public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
-
-    public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return s_ignored[layer1, layer2]; }
-  }
-}

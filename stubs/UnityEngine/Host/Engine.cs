@@ -366,12 +366,13 @@ namespace Headless
       }
     }
 
-    /// <summary>Types the text into the open on-screen keyboard and closes it; false if none is open.</summary>
+    /// <summary>Types the text into the open on-screen keyboard, lets the game read it for 0.1 s, then closes it; false if none is open.</summary>
     public static bool Type(string text)
     {
       TouchScreenKeyboard k = TouchScreenKeyboard.s_open;
       if (k == null || k.done) return false;
       k.text = text;
+      Run(0.1f);
       k.done = true;
       k.active = false;
       return true;

@@ -1,6 +1,6 @@
 // Host side of the headless Unity 4 stand-in: each frame, overlapping enabled box colliders on active objects get
 // OnTriggerEnter/Stay/Exit (OnCollision* when neither is a trigger) on every script of both objects. Boxes are
-// compared in x and y (the play field is flat); layers whose collision is ignored are kept apart.
+// compared in x and y (the play field is flat).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -55,7 +55,6 @@ namespace Headless
         {
           Box a = boxes[i], b = boxes[j];
           if (a.MinY > b.MaxY || b.MinY > a.MaxY || a.Collider.gameObject == b.Collider.gameObject) continue;
-          if (Physics.GetIgnoreLayerCollision(a.Collider.gameObject.layer, b.Collider.gameObject.layer)) continue;
           if (a.Id > b.Id) { Box t = a; a = b; b = t; }
           now[((long)a.Id << 32) | (uint)b.Id] = new[] { a.Collider, b.Collider };
         }

@@ -29,22 +29,8 @@ namespace UnityEngine
       return Headless.Cloner.Instantiate(original);
     }
 
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-    {
-      Object copy = Instantiate(original);
-      Transform t = copy is GameObject ? ((GameObject)copy).transform : copy is Component ? ((Component)copy).transform : null;
-      if (t != null)
-      {
-        t.position = position;
-        t.rotation = rotation;
-      }
-      return copy;
-    }
-
     /// <summary>Destroyed at the end of the frame, as in Unity.</summary>
     public static void Destroy(Object obj) { Headless.Engine.DestroyLater(obj); }
-
-    public static void Destroy(Object obj, float t) { Headless.Engine.DestroyLater(obj); }
 
     public static void DestroyObject(Object obj) { Destroy(obj); }
 

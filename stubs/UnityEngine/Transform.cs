@@ -36,9 +36,6 @@ namespace UnityEngine
       get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
     }
 
-    public Vector3 right { get { return rotation * Vector3.right; } }
-    public Vector3 up { get { return rotation * Vector3.up; } }
-
     public Vector3 TransformPoint(Vector3 point)
     {
       Vector3 p = localRotation * Vector3.Scale(point, m_localScale) + m_localPosition;

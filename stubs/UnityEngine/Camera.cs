@@ -6,16 +6,20 @@ namespace UnityEngine
     public float orthographicSize = 320f;
     public bool orthographic = true;
 
-    /// <summary>The first enabled camera tagged MainCamera on an active object.</summary>
+    private static Camera s_main;
+
+    /// <summary>The first enabled camera tagged MainCamera on an active object (kept while it stays so).</summary>
     public static Camera main
     {
       get
       {
+        if (s_main != null && s_main.enabled && s_main.tag == "MainCamera" && s_main.gameObject.activeInHierarchy) return s_main;
+        s_main = null;
         foreach (GameObject go in Headless.Engine.SceneObjects())
         {
           if (go.tag != "MainCamera" || !go.activeInHierarchy) continue;
           Camera c = go.GetComponent<Camera>();
-          if (c != null && c.enabled) return c;
+          if (c != null && c.enabled) return s_main = c;
         }
         return null;
       }

@@ -329,6 +329,7 @@ namespace Headless
       TouchScreenKeyboard.s_open = null;
       Resources.ClearCache();
       Triggers.Clear();
+      Holoville.HOTween.HOTween.Kill();
     }
     #endregion
 

@@ -13,7 +13,6 @@ public class AFEksyen : MonoBehaviour
     public XTionTri[] ActionsTree;
 
     private UnitySpriteController m_sprite;
-    private MonoBehaviour m_owner;
 
     private Dictionary<string, List<XTionTri>> m_actions;
     // Running tween per sprite property, so a new step on a property replaces the old one.
@@ -22,11 +21,6 @@ public class AFEksyen : MonoBehaviour
     private Vector2 _homePosition;
     private Vector2 _homeScale;
     private bool _initialized;
-
-    /// <summary>
-    /// Who drives this object: the novel for props, the actor state for actor sprites.
-    /// </summary>
-    public MonoBehaviour Owner { get { return m_owner; } }
 
     #region Initialization
 
@@ -44,13 +38,12 @@ public class AFEksyen : MonoBehaviour
         AFEksyen actions = controller.GetComponent<AFEksyen>();
         if (actions != null)
         {
-            actions.Initialize(owner);
+            actions.Initialize();
         }
     }
 
-    private void Initialize(MonoBehaviour owner)
+    private void Initialize()
     {
-        m_owner = owner;
         m_sprite = GetComponent<UnitySpriteController>();
         m_tweens = new Dictionary<string, Tweener>();
         m_actions = new Dictionary<string, List<XTionTri>>();
@@ -92,7 +85,7 @@ public class AFEksyen : MonoBehaviour
     {
         if (!_initialized)
         {
-            Initialize(null);
+            Initialize();
         }
 
         if (m_sprite == null || action == null || !m_actions.ContainsKey(action))

@@ -1,7 +1,6 @@
 // Stand-in for HOTween 1.x (Holoville.HOTween): the static HOTween entry points (To, From, Kill),
 // TweenParms, EaseType and LoopType. Tweens advance in HOTween.Step, which the engine stand-in calls
 // once per frame with Time.deltaTime.
-using System;
 using System.Collections.Generic;
 using Holoville.HOTween.Core;
 
@@ -84,19 +83,12 @@ namespace Holoville.HOTween
         /// <summary>Advances every running tween and sequence by deltaTime (called once per frame).</summary>
         internal static void Step(float deltaTime)
         {
-            // A copy: callbacks may create or kill tweens while we iterate.
+            // A copy: callbacks may create or kill tweens while we iterate. The engine prints what a
+            // callback throws and goes on, as Unity logs it.
             foreach (ABSTweenComponent c in s_components.ToArray())
             {
-                if (c.destroyed)
-                    continue;
-                try
-                {
-                    c.Update(deltaTime);
-                }
-                catch (Exception e)
-                {
-                    Console.WriteLine("Exception: " + e);
-                }
+                if (!c.destroyed)
+                    Headless.Engine.Call(() => c.Update(deltaTime));
             }
         }
 

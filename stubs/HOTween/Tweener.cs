@@ -232,23 +232,9 @@ namespace Holoville.HOTween
             if (type == typeof(int))
                 return value is float || value is double ? (int)Math.Round(Convert.ToDouble(value)) : Convert.ToInt32(value);
             if (type == typeof(Vector2))
-            {
-                if (value is Vector3)
-                {
-                    Vector3 v = (Vector3)value;
-                    return new Vector2(v.x, v.y);
-                }
-                return (Vector2)value;
-            }
+                return value is Vector3 ? (Vector2)(Vector3)value : (Vector2)value;
             if (type == typeof(Vector3))
-            {
-                if (value is Vector2)
-                {
-                    Vector2 v = (Vector2)value;
-                    return new Vector3(v.x, v.y, 0);
-                }
-                return (Vector3)value;
-            }
+                return value is Vector2 ? (Vector3)(Vector2)value : (Vector3)value;
             if (type == typeof(Color))
                 return (Color)value;
             throw new ArgumentException("HOTween: cannot tween a value of type " + type.Name);
@@ -261,15 +247,9 @@ namespace Holoville.HOTween
             if (a is int)
                 return (int)a + (int)b;
             if (a is Vector2)
-            {
-                Vector2 u = (Vector2)a, v = (Vector2)b;
-                return new Vector2(u.x + v.x, u.y + v.y);
-            }
+                return (Vector2)a + (Vector2)b;
             if (a is Vector3)
-            {
-                Vector3 u = (Vector3)a, v = (Vector3)b;
-                return new Vector3(u.x + v.x, u.y + v.y, u.z + v.z);
-            }
+                return (Vector3)a + (Vector3)b;
             Color c = (Color)a, d = (Color)b;
             return new Color(c.r + d.r, c.g + d.g, c.b + d.b, c.a + d.a);
         }
@@ -281,15 +261,9 @@ namespace Holoville.HOTween
             if (a is int)
                 return (int)Math.Round(Mix((int)a, (int)b, t));
             if (a is Vector2)
-            {
-                Vector2 u = (Vector2)a, v = (Vector2)b;
-                return new Vector2(Mix(u.x, v.x, t), Mix(u.y, v.y, t));
-            }
+                return (Vector2)a + ((Vector2)b - (Vector2)a) * t;
             if (a is Vector3)
-            {
-                Vector3 u = (Vector3)a, v = (Vector3)b;
-                return new Vector3(Mix(u.x, v.x, t), Mix(u.y, v.y, t), Mix(u.z, v.z, t));
-            }
+                return (Vector3)a + ((Vector3)b - (Vector3)a) * t;
             Color c = (Color)a, d = (Color)b;
             return new Color(Mix(c.r, d.r, t), Mix(c.g, d.g, t), Mix(c.b, d.b, t), Mix(c.a, d.a, t));
         }

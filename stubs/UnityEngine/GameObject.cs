@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.GameObject (Unity 4): components, activation, Find, SendMessage, legacy shortcuts.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -118,8 +117,7 @@ namespace UnityEngine
     /// <summary>The class is looked up by name among the game's classes, then UnityEngine's.</summary>
     public Component AddComponent(string className)
     {
-      Assembly asm = typeof(GameObject).Assembly;
-      Type type = asm.GetType(className) ?? asm.GetType("UnityEngine." + className);
+      Type type = Headless.Engine.ComponentType(className);
       if (type == null)
       {
         Debug.LogError("Can't add component because class '" + className + "' doesn't exist!");
@@ -148,14 +146,7 @@ namespace UnityEngine
     {
       bool received = false;
       foreach (Component c in m_components.ToArray())
-      {
-        if (!(c is MonoBehaviour) || c.m_destroyed) continue;
-        MethodInfo m = Headless.Messages.Find(c.GetType(), methodName);
-        if (m == null) continue;
-        received = true;
-        object[] args = m.GetParameters().Length == 0 ? null : new object[] { value };
-        Headless.Engine.Call(c, () => m.Invoke(c, args));
-      }
+        if (c is MonoBehaviour && !c.m_destroyed) received |= Headless.Engine.Send(c, methodName, value);
       if (!received && options == SendMessageOptions.RequireReceiver)
         Debug.LogError("SendMessage " + methodName + " has no receiver!");
     }

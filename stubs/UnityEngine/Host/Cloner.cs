@@ -19,7 +19,6 @@ namespace Headless
       if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
       GameObject go = original as GameObject;
       Component comp = original as Component;
-      if (go == null && comp == null) return (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
       GameObject source = go ?? comp.gameObject;
       Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
       List<Component[]> pairs = new List<Component[]>();

@@ -47,6 +47,13 @@ namespace Headless
       return new List<GameObject>(s_objects);
     }
 
+    /// <summary>A component class by name: the game's own, else UnityEngine's; null if none.</summary>
+    internal static Type ComponentType(string className)
+    {
+      Assembly asm = typeof(Engine).Assembly;
+      return asm.GetType(className) ?? asm.GetType("UnityEngine." + className);
+    }
+
     internal static Component CreateComponent(GameObject go, Type type, bool addRequired = true)
     {
       if (type == typeof(Transform)) return go.transform;
@@ -125,7 +132,7 @@ namespace Headless
     #region Destroy
     internal static void DestroyLater(Object obj)
     {
-      if (!ReferenceEquals(obj, null) && !s_destroyQueue.Contains(obj)) s_destroyQueue.Add(obj);
+      if (!ReferenceEquals(obj, null)) s_destroyQueue.Add(obj);
     }
 
     internal static void DestroyNow(Object obj)
@@ -167,18 +174,24 @@ namespace Headless
     #endregion
 
     #region Calls
-    private static void Send(Component c, string message)
+    /// <summary>
+    /// Calls the script's method of that name, with the argument if it takes one; a method that
+    /// returns IEnumerator runs as a coroutine. False if the script has no such method.
+    /// </summary>
+    internal static bool Send(Component c, string message, object arg = null)
     {
       MethodInfo m = Messages.Find(c.GetType(), message);
-      if (m == null) return;
+      if (m == null) return false;
+      object[] args = m.GetParameters().Length == 0 ? null : new[] { arg };
       if (typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-        Call(c, () => ((MonoBehaviour)c).StartCoroutine((IEnumerator)m.Invoke(c, null)));
+        Call(() => ((MonoBehaviour)c).StartCoroutine((IEnumerator)m.Invoke(c, args)));
       else
-        Call(c, () => m.Invoke(c, null));
+        Call(() => m.Invoke(c, args));
+      return true;
     }
 
     /// <summary>Runs a script's callback; an exception is printed and the frame goes on, as Unity logs it.</summary>
-    internal static void Call(object context, Action action)
+    internal static void Call(Action action)
     {
       try { action(); }
       catch (Exception e) { Report(e); }
@@ -248,7 +261,7 @@ namespace Headless
           MethodInfo m = Messages.Find(b.GetType(), "Update");
           b.m_update = m == null || m.ReturnType != typeof(void) ? () => { } : (Action)Delegate.CreateDelegate(typeof(Action), b, m);
         }
-        Call(b, b.m_update);
+        Call(b.m_update);
       }
       foreach (MonoBehaviour b in s_behaviours.ToArray())
       {
@@ -360,11 +373,7 @@ namespace Headless
     {
       Console.WriteLine(paused ? "[app paused]" : "[app resumed]");
       foreach (MonoBehaviour b in s_behaviours.ToArray())
-      {
-        if (b.m_destroyed) continue;
-        MethodInfo m = Messages.Find(b.GetType(), "OnApplicationPause");
-        if (m != null) Call(b, () => m.Invoke(b, new object[] { paused }));
-      }
+        if (!b.m_destroyed) Send(b, "OnApplicationPause", paused);
     }
 
     /// <summary>Types the text into the open on-screen keyboard, lets the game read it for 0.1 s, then closes it; false if none is open.</summary>

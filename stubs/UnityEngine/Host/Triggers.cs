@@ -1,7 +1,6 @@
 // Host side of the headless Unity 4 stand-in: each frame, overlapping enabled box colliders on active objects get
 // OnTriggerEnter/Stay/Exit (OnCollision* when neither is a trigger) on every script of both objects. Boxes are
 // compared in x and y (the play field is flat).
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -77,15 +76,8 @@ namespace Headless
 
     private static void Send(Collider self, Collider other, bool trigger, string phase)
     {
-      string name = (trigger ? "OnTrigger" : "OnCollision") + phase;
       object arg = trigger ? (object)other : new Collision { collider = other };
-      foreach (Component c in self.gameObject.m_components.ToArray())
-      {
-        if (!(c is MonoBehaviour) || c.m_destroyed) continue;
-        System.Reflection.MethodInfo m = Messages.Find(c.GetType(), name);
-        if (m == null) continue;
-        Engine.Call(c, () => m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg }));
-      }
+      self.gameObject.SendMessage((trigger ? "OnTrigger" : "OnCollision") + phase, arg, SendMessageOptions.DontRequireReceiver);
     }
   }
 }

@@ -125,7 +125,7 @@ public class VisualNovelSceneController : MonoBehaviour
 			}
 			else
 			{
-				Application.LoadLevel("GamePlayScene");
+				Application.LoadLevel("GameplayScene");
 			}
 		}
 		else if(m_toVisualNovel)

@@ -20,8 +20,16 @@ namespace UnityEngine
 
     public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
+    /// <summary>A data file, not a prefab: its JSON is a list, or an object with none of name, components, children.</summary>
+    private static bool IsData(string file)
+    {
+      if (!File.Exists(file)) return false;
+      Newtonsoft.Json.Linq.JObject o = Newtonsoft.Json.Linq.JToken.Parse(File.ReadAllText(file)) as Newtonsoft.Json.Linq.JObject;
+      return o == null || (o["name"] == null && o["components"] == null && o["children"] == null);
+    }
+
     /// <summary>
-    /// TextAsset: the file's text. GameObject or a component type: the prefab, an asset that wakes
+    /// TextAsset: the file's text (also for Load(path) of a data file). GameObject or a component type: the prefab, an asset that wakes
     /// nothing until instantiated (a component type gives that component of its root). Other asset
     /// types (art, sound, tk2d data): a blank placeholder named by the path. Missing files give null.
     /// </summary>
@@ -34,7 +42,7 @@ namespace UnityEngine
 
       Object result = null;
       string file = Path.Combine(Headless.Engine.ContentRoot, "Resources", path + ".json");
-      if (systemTypeInstance == typeof(TextAsset))
+      if (systemTypeInstance == typeof(TextAsset) || (systemTypeInstance == typeof(Object) && IsData(file)))
       {
         if (File.Exists(file)) result = new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) };
       }

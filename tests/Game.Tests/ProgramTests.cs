@@ -21,16 +21,16 @@ namespace Game.Tests
       start.Environment["GAME_DATA_PATH"] = data;
       using (Process game = Process.Start(start))
       {
-        game.StandardInput.Write("wait 6\nshow\nkey escape\nanswer 1\nwait 1\ntap EnterButton\nwait 2\nkey escape\nanswer 0\nshow\n");
+        game.StandardInput.Write("wait 6\nkey escape\nanswer 1\nwait 2\ntap EnterButton\nwait 3\ntap PlayButton\nwait 3\ntap Normal-Button\nwait 3\ntap Skip\nwait 3\nshow\n");
         game.StandardInput.Close();
         string output = game.StandardOutput.ReadToEnd();
         game.WaitForExit();
 
         Assert.StartsWith("[level] MainScene", output);
-        Assert.Contains("button EnterButton (480, 160)", output);
+        Assert.Contains("[level] CinematicScene\n[level] MainScene", output.Replace("\r", ""));
+        Assert.Contains("button 1-Map (180, 430)", output);
         Assert.Contains("[dialog] Exit: Do you want to exit game? buttons: 0=Yes 1=No", output);
-        Assert.Contains("The Object you want to instantiate is null. at SceneManager.InstantiateScene", output);
-        Assert.EndsWith("[quit]", output.Trim());
+        Assert.DoesNotContain("Exception", output);
         Assert.True(File.Exists(Path.Combine(data, "Data", "GeneralData.txt")));
       }
       Directory.Delete(data, true);

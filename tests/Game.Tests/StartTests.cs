@@ -26,7 +26,7 @@ namespace Game.Tests
     }
 
     [Fact]
-    public void EnterWaitsForTheIntroThenAsksForTheMainMenu()
+    public void EnterWaitsForTheIntroThenOpensTheMainMenu()
     {
       Start(5f);
       Assert.True(Show.Tap("EnterButton"));
@@ -37,7 +37,7 @@ namespace Game.Tests
       Assert.True(Show.Tap("EnterButton"));
       Engine.Run(1f);
       Assert.Equal("MainMenuScene", SceneManager.CurrentScene);
-      Assert.Contains("The Object you want to instantiate is null", Output);
+      Assert.Contains("button PlayButton", Show.Screen());
     }
 
     [Fact]

@@ -68,9 +68,10 @@ public class RGSoundClip : MonoBehaviour {
 			// For example, fading from 1 to 0 over 2 s gives a speed of -0.5. At 60 fps each frame
 			// then lowers the volume by about 0.0083.
 			Volume += m_fadeSpeed * Time.deltaTime;
-			// A step that passes the target snaps the volume to the target and ends the fade.
-			if (((m_fadeSpeed < 0.0f) && (Volume < m_targetFadeVolume))
-				|| ((m_fadeSpeed > 0.0f) && (Volume > m_targetFadeVolume))) {
+			// A step that reaches or passes the target snaps the volume to the target and ends the
+			// fade (Volume is clamped, so a fade to 0 or 1 only ever reaches it).
+			if (((m_fadeSpeed < 0.0f) && (Volume <= m_targetFadeVolume))
+				|| ((m_fadeSpeed > 0.0f) && (Volume >= m_targetFadeVolume))) {
 				
 				Volume = m_targetFadeVolume;
 				m_isFading = false;

@@ -168,6 +168,9 @@ public class RGSoundManager : MonoBehaviour {
 		m_transform = transform;
 		m_activeSFXList = new List<RGSoundFXClip>();
 		m_soundPools = new Dictionary<string, RGPool>();
+		// A manager is made anew after each level load, so it takes the saved mute flags.
+		GlobalMuteBGM = SaveDataManager.GeneralData.MuteBGM;
+		GlobalMuteSFX = SaveDataManager.GeneralData.MuteSFX;
 	}
 	
 	private void OnDestroy() {
@@ -342,8 +345,8 @@ public class RGSoundManager : MonoBehaviour {
 	
 	private static void _crossFade(float volume) {
 		Instance.m_isCrossFading = true;
-		// Both fades share the same finish callback.
-		Instance.m_BGM.FadeOut(Instance.m_crossFadeDuration, true, _onCrossFadeFinish);
+		// Only the new track's fade ends the cross-fade: both fades take the same time.
+		Instance.m_BGM.FadeOut(Instance.m_crossFadeDuration, true);
 		Instance.m_newBGM.FadeTo(Instance.m_crossFadeDuration, volume, _onCrossFadeFinish);
 	}
 	

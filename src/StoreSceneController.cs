@@ -54,7 +54,7 @@ public class StoreSceneController : SceneController
 
 	private string pageName;
 
-	private void Awake()
+	private void OnEnable()
 	{
 		SA_Singleton<AndroidInAppPurchaseManager>.instance.addEventListener("on_billing_setup_finished", OnBillingConnected);
 		SA_Singleton<AndroidInAppPurchaseManager>.instance.addEventListener("on_retrieve_produc_finished", OnRetriveProductsFinised);
@@ -301,11 +301,11 @@ public class StoreSceneController : SceneController
 		{
 			Buttons[i].enabled = true;
 		}
-		INheritageFBLike.enabled = true;
-		TinkerFBLike.enabled = true;
-		RegaliaFBLike.enabled = true;
-		IAP10Box.enabled = true;
-		IAPUnlimitedBox.enabled = true;
+		INheritageFBLike.enabled = !SaveDataManager.PurchaseData.INheritageFBLiked;
+		TinkerFBLike.enabled = !SaveDataManager.PurchaseData.TinkerFBLiked;
+		RegaliaFBLike.enabled = !SaveDataManager.PurchaseData.RegaliaFBLiked;
+		IAP10Box.enabled = !SaveDataManager.PurchaseData.Continue10Bought && !SaveDataManager.PurchaseData.ContinueUnlimitedBought;
+		IAPUnlimitedBox.enabled = !SaveDataManager.PurchaseData.ContinueUnlimitedBought;
 	}
 
 	public void Buy10_Click()

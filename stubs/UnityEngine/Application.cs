@@ -64,6 +64,7 @@ namespace UnityEngine
     public static void SetInt(string key, int value) { Set(key, value); }
     public static void SetString(string key, string value) { Set(key, value); }
     public static int GetInt(string key, int defaultValue) { object v; return Values.TryGetValue(key, out v) && !(v is string) ? Convert.ToInt32(v) : defaultValue; }
+    public static string GetString(string key) { return GetString(key, ""); }
     public static string GetString(string key, string defaultValue) { object v; return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
     public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
   }

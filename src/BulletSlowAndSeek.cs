@@ -21,6 +21,7 @@ public class BulletSlowAndSeek : EnemyBullet {
     
     protected override void OnCreateObject()
     { 
+        base.OnCreateObject();
         m_slowing = true;
     }
     

@@ -21,6 +21,7 @@ public class BulletTimedSeek : EnemyBullet
     /// </summary>
     protected override void OnCreateObject()
     {
+        base.OnCreateObject();
         _isStarted = false;
         _isSeeking = false;
         _startSeekingTimeRemaining = StartSeekingTime;

@@ -732,6 +732,8 @@ public class EnemyGameData
 	{
 		l.Targeting = d.Targeting;
 		l.ShootAngle = d.ShootAngle;					
+		l.Clamping = d.Clamping;
+		l.ClampingResolution = d.ClampingResolution;
 	}
 
 	/// <summary>

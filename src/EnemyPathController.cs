@@ -57,9 +57,9 @@ public class EnemyPathController : MonoBehaviour
         TimeManager.RegisterPausedComponent(this);
     }
 
-    void Start()
+    void OnEnable()
     {
-
+        _isAlreadyShoot = false;
     }
 
     void Update()

@@ -81,9 +81,10 @@ public class EnemyTriPointController : MonoBehaviour
         TimeManager.RegisterPausedComponent(this);   
     }
 
-    void Start()
+    void OnEnable()
     {
         _triPointState = new StateMachine(EnemyComeIn);
+        _alreadyShoot = false;
     }
 
     void Update()

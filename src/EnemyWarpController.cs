@@ -75,9 +75,10 @@ public class EnemyWarpController : MonoBehaviour
         TimeManager.RegisterPausedComponent(this);      
     }
 
-    void Start()
+    void OnEnable()
     {
         _warpPointState = new StateMachine(EnemyStay);
+        _alreadyShoot = false;
     }
 
     void Update()

@@ -4,6 +4,7 @@ public class WaveMinion : Minion
 {
 	protected int		_pickupCount;
 	protected bool		_isImmune;
+	protected int		_maxHealth;
 
 	public Launcher 	_launcher;
 
@@ -18,6 +19,7 @@ public class WaveMinion : Minion
 	{
 		_launcher = _go.GetComponent<Launcher>();
 		_launcher.Initialize();
+		_maxHealth = _health;
 
 		// Pickup count climbs with health in bands; each bound is inclusive on top, so 80 gives 1,
 		// 81 gives 2, 2500 gives 14 and 2501 gives 15. A negative health also lands in the first
@@ -102,6 +104,8 @@ public class WaveMinion : Minion
 	protected override void OnCreateObject()
 	{
 		base.OnCreateObject();
+		// Pooled copies are reused: each spawn starts with full health.
+		_health = _maxHealth;
 
 		// Every spawn starts immune; Update clears it once InvisibleTime has run out, so with
 		// InvisibleTime of zero or less immunity ends on the first frame.

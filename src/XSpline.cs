@@ -28,7 +28,17 @@ public class XSpline : MonoBehaviour
     public Vector2 GetPosition(float t)
     {
         Transform root = transform;
-        int count = root.childCount;
+        // Children moved along this path (XPathScroll members, which the encyclopedia parents
+        // here) are not points of it.
+        System.Collections.Generic.List<Vector2> points = new System.Collections.Generic.List<Vector2>();
+        foreach (Transform child in root)
+        {
+            if (child.GetComponent<XPathController>() == null)
+            {
+                points.Add((Vector2)child.position);
+            }
+        }
+        int count = points.Count;
 
         if (count == 0)
         {
@@ -36,7 +46,7 @@ public class XSpline : MonoBehaviour
         }
         if (count == 1)
         {
-            return (Vector2)root.GetChild(0).position;
+            return points[0];
         }
 
         t = Mathf.Clamp01(t);
@@ -47,10 +57,10 @@ public class XSpline : MonoBehaviour
         float u = scaled - span;
 
         // The end points are repeated as their own outer neighbours.
-        Vector2 p0 = Point(root, Mathf.Max(span - 1, 0));
-        Vector2 p1 = Point(root, span);
-        Vector2 p2 = Point(root, span + 1);
-        Vector2 p3 = Point(root, Mathf.Min(span + 2, count - 1));
+        Vector2 p0 = points[Mathf.Max(span - 1, 0)];
+        Vector2 p1 = points[span];
+        Vector2 p2 = points[span + 1];
+        Vector2 p3 = points[Mathf.Min(span + 2, count - 1)];
 
         return CatmullRom(p0, p1, p2, p3, u);
     }
@@ -90,11 +100,6 @@ public class XSpline : MonoBehaviour
     #endregion
 
     #region Helpers
-
-    private static Vector2 Point(Transform root, int index)
-    {
-        return (Vector2)root.GetChild(index).position;
-    }
 
     private static Vector2 CatmullRom(Vector2 p0, Vector2 p1, Vector2 p2, Vector2 p3, float u)
     {

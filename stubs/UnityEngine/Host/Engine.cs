@@ -236,14 +236,12 @@ namespace Headless
     #endregion
 
     #region Frames
-    /// <summary>One frame of 1/60 s: physics, Start, Update, coroutines, tweens, sounds, then destroys and level loads.</summary>
+    /// <summary>One frame of 1/60 s: Start, physics, Update, coroutines, tweens, sounds, then destroys and level loads.</summary>
     public static void Step()
     {
       Time.time += Time.FrameTime;
       Time.frameCount++;
       BuildTouches();
-
-      Triggers.Step();
 
       s_behaviours.RemoveAll(b => b.m_destroyed);
       MonoBehaviour[] behaviours = s_behaviours.ToArray();
@@ -253,6 +251,9 @@ namespace Headless
         b.m_started = true;
         Send(b, "Start");
       }
+
+      // As in Unity, Start runs before the frame's physics, so a trigger met on the first frame reaches a started script.
+      Triggers.Step();
       foreach (MonoBehaviour b in behaviours)
       {
         if (b.m_destroyed || !b.m_started || !b.isActiveAndEnabled) continue;

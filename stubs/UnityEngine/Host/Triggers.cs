@@ -18,6 +18,19 @@ namespace Headless
       public float MinX, MaxX, MinY, MaxY;
     }
 
+    // The game's layer collision matrix (a Unity project setting, not in the scripts): layers below 8 meet every
+    // layer; 8 player hit box, 9 player pickup collider, 10 player bullets, 11 enemies, 12 enemy bullets, 13 pickups,
+    // 14 specials meet only these pairs.
+    private static readonly int[,] s_meets = { { 8, 11 }, { 8, 12 }, { 9, 13 }, { 10, 11 }, { 14, 11 }, { 14, 12 } };
+
+    private static bool Meet(int a, int b)
+    {
+      if (a < 8 || b < 8) return true;
+      for (int i = 0; i < s_meets.GetLength(0); i++)
+        if ((s_meets[i, 0] == a && s_meets[i, 1] == b) || (s_meets[i, 0] == b && s_meets[i, 1] == a)) return true;
+      return false;
+    }
+
     public static void Clear()
     {
       s_touching.Clear();
@@ -54,6 +67,7 @@ namespace Headless
         {
           Box a = boxes[i], b = boxes[j];
           if (a.MinY > b.MaxY || b.MinY > a.MaxY || a.Collider.gameObject == b.Collider.gameObject) continue;
+          if (!Meet(a.Collider.gameObject.layer, b.Collider.gameObject.layer)) continue;
           if (a.Id > b.Id) { Box t = a; a = b; b = t; }
           now[((long)a.Id << 32) | (uint)b.Id] = new[] { a.Collider, b.Collider };
         }

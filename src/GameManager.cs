@@ -245,9 +245,8 @@ public class GameManager : MonoBehaviour
 			m_barrierTimeRemaining -= deltaTime;
 
 			// The meter mirrors the remaining time: with 3 seconds total and 1.5 left it shows 50.
-			// It ends once either reaches 0.
-			if (m_barrierTimeRemaining > 0.0f &&
-				SpecialPercentage > 0.0f)
+			// It ends once the time runs out.
+			if (m_barrierTimeRemaining > 0.0f)
 			{
 				// Divides by BARRIER_ACTIVE_TIME even after a special set the remaining time to
 				// 1.5, so the bar drops straight to that share of the full time.

@@ -383,7 +383,7 @@ public class Player : MonoBehaviour
 		SaveDataManager.GeneralData.CurrentLife = 3;
 
 		SaveDataManager.GeneralData.IsAlreadyGotFirstLifeBonus = false;
-		SaveDataManager.GeneralData.IsAlreadyGotFirstLifeBonus = false;
+		SaveDataManager.GeneralData.IsAlreadyGotSecondLifeBonus = false;
 		SaveDataManager.GeneralData.CurrentScore = ScoreManager.GetScore();
 
 		SaveDataManager.SaveGeneralData();

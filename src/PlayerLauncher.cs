@@ -51,9 +51,9 @@ public class PlayerLauncher : MonoBehaviour
         // resumes on the next tick.
         if (GameManager.IsSpecialActive || !GameManager.IsGameplayRunning) return;
 
-        // With no spell, three forward bullets are stacked about 10 apart and jittered; the int
+        // Focus: three forward bullets are stacked about 10 apart and jittered; the int
         // Random.Range excludes its maximum, so x varies 65..79.
-        if (SaveDataManager.GeneralData.CurrentEquippedSpell == SpellType.None)
+        if (SaveDataManager.GeneralData.CurrentEquippedSpell == SpellType.Focus)
         {
             (RGPoolManager.Spawn("PlayerBullet") as PlayerBullet).Initialize(Player.Position + new Vector2(75 + UnityEngine.Random.Range(-10, 5), 10 + UnityEngine.Random.Range(-10, 10)), Vector2.right, 0.0f);
             (RGPoolManager.Spawn("PlayerBullet") as PlayerBullet).Initialize(Player.Position + new Vector2(75 + UnityEngine.Random.Range(-10, 5), 20 + UnityEngine.Random.Range(-10, 10)), Vector2.right, 0.0f);

@@ -9,7 +9,7 @@ public class SpecialLaserInput : MonoBehaviour {
 	private const float SPECIAL_LASER_SWIPE_DISTANCE =	100;		// distance minimum for swipe right to count
 	private const float SPECIAL_LASER_WAIT_THRESHOLD =	0.5f;		// time waited for the next swipe
 	
-	private float _rightCounterWaitTimeRemaining;
+	private float _rightCounterWaitTimeRemaining = SPECIAL_LASER_WAIT_THRESHOLD;
 	
 	void Update () {
 		float deltaTime = Time.deltaTime;
@@ -46,8 +46,6 @@ public class SpecialLaserInput : MonoBehaviour {
 			_rightCounterWaitTimeRemaining -= deltaTime;
 			
 			// The window runs from the time left by the last reset, not from the latest swipe.
-			// Because of that, the first window after startup expires at once, since the value
-			// starts at 0.
 			if (_rightCounterWaitTimeRemaining <= 0) {
 				_rightCounterWaitTimeRemaining = SPECIAL_LASER_WAIT_THRESHOLD;
 				_swipeRightCounter = 0;

@@ -126,7 +126,7 @@ public class MeleeLockCircle : MonoBehaviour {
 	public bool LockTarget() {
 		// Hits are capped at the number needed to kill. For example, health 4000 with DAMAGE 1500
 		// gives ceil(2.67), which is 3 hits.
-		if (_readyToLock && Mathf.Ceil(_lockedEnemy.GetHealth()/SpecialMelee.DAMAGE) > _lockingHitCount) {
+		if (_readyToLock && Mathf.Ceil(_lockedEnemy.GetHealth()/(float)SpecialMelee.DAMAGE) > _lockingHitCount) {
 			RGSoundManager.PlaySFX("MagicCircle1");
 			_readyToLock = false;
 			_isTargetLocked = false;
@@ -411,9 +411,7 @@ public class SpecialMelee : MonoBehaviour {
 	private void DeactivateDash(float deltaTime) {
 		if (Dash.Alpha > 0) Dash.Alpha -= deltaTime*2;
 		if (Dash.Alpha <= 0) {
-			// This decrements by 1 per frame, not by deltaTime, so the 0.75 wait ends on the first
-			// frame after Dash fades out.
-			_finishingMoveWaitTimeRemaining--;
+			_finishingMoveWaitTimeRemaining -= deltaTime;
 			if (_finishingMoveWaitTimeRemaining <= 0) {
 				Trail.enabled = false;
 				_go.SetActive(false);

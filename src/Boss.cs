@@ -150,9 +150,14 @@ public class Boss : Enemy
         RGPoolManager.Preload(name, quantity);
     }
 
+    /// <summary>
+    /// Wave enemies still in play keep firing and dropping pickups, so their pools stay until the
+    /// next level load.
+    /// </summary>
     public static void CleanPool()
     {
-        m_instance.Clean();
+        if (!Enemy.ActiveEnemies.Exists(e => e is WaveMinion))
+            m_instance.Clean();
     }
 
     /// <summary>
@@ -237,9 +242,7 @@ public class Boss : Enemy
                 if (SaveDataManager.GeneralData.CurrentDifficulty == Difficulty.Easy && _bossWaves[_currentWaveIndex].Wave_Rank < 3 ||
                     SaveDataManager.GeneralData.CurrentDifficulty == Difficulty.Normal && _bossWaves[_currentWaveIndex].Wave_Rank < 2) {
                     die();
-                    // This yield only pauses for one frame. Afterwards the wave setup below still
-                    // runs.
-                    yield return null;
+                    yield break;
                 }
                 _maxHealth = _health;
 

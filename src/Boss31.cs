@@ -236,9 +236,7 @@ public class Boss31 : Boss
 					if (_bossWaves[_currentWaveIndex].Wave_Rank < 3)
 					{
 						die();
-						// yield return null only pauses the coroutine here; it goes on afterwards
-						// to the score and flash code below.
-						yield return null;
+						yield break;
 					}
 				}
 				else if (SaveDataManager.GeneralData.CurrentDifficulty == Difficulty.Normal)
@@ -247,7 +245,7 @@ public class Boss31 : Boss
 					if (_bossWaves[_currentWaveIndex].Wave_Rank < 2)
 					{
 						die();
-						yield return null;
+						yield break;
 					}
 				}
 				// The scaled health becomes the new maximum, so the HUD bar shows full for each

@@ -44,7 +44,7 @@ public class Boss41Spawn : BossMinion
         base.Awake();
 
         // Hard keeps the field defaults: 750 health and 14 bullets at 200 speed.
-        if (SaveDataManager.GeneralData.CurrentDifficulty == Difficulty.Casual)
+        if (SaveDataManager.GeneralData.CurrentDifficulty == Difficulty.Easy)
         {
             HEALTH = 250;
             BULLET_COUNT = 3;

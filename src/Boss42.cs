@@ -72,13 +72,13 @@ public class Boss42 : Boss
     {
         base.Awake();
 
-        // On each wave change the circle fades out and a boss line plays. Casual skips the line
+        // On each wave change the circle fades out and a boss line plays. Easy skips the line
         // for wave 2, and every difficulty skips it for wave 3.
         Boss.OnWaveChange += delegate()
         {
             _circle.UnspawnByFade();
             
-            if (_currentWaveIndex == 2 && SaveDataManager.GeneralData.CurrentDifficulty == Difficulty.Casual)
+            if (_currentWaveIndex == 2 && SaveDataManager.GeneralData.CurrentDifficulty == Difficulty.Easy)
             {
                 return;
             }
@@ -256,7 +256,7 @@ public class Boss42 : Boss
         GameObject spawn = (GameObject)Instantiate(Resources.Load("Prefabs/GamePlay/BossBullet/Boss42Spawn"));
         RGPoolManager.CreatePool("Boss42Spawn", spawn);
 
-        if (SaveDataManager.GeneralData.CurrentDifficulty == Difficulty.Casual)
+        if (SaveDataManager.GeneralData.CurrentDifficulty == Difficulty.Easy)
         {
             CreateBossBullet("BossBulletBasic", 25);
             CreateBossBullet("Boss41Bullet12", 60);
@@ -271,7 +271,7 @@ public class Boss42 : Boss
             CreateBossBullet("Boss41Bullet12", 60);
             CreateBossBullet("Boss21Bullet31", 45);
             CreateBossBullet("Boss42Bullet22", 175);
-            // Casual creates no Boss42Bullet31 pool.
+            // Easy creates no Boss42Bullet31 pool.
             CreateBossBullet("Boss42Bullet31", 95);
 
             RGPoolManager.Preload("Boss42Spawn", 30);

@@ -19,7 +19,7 @@ public class Boss42Pattern12 : BossWavePattern
     {
         base.Awake();
 
-        if(SaveDataManager.GeneralData.CurrentDifficulty == Difficulty.Casual)
+        if(SaveDataManager.GeneralData.CurrentDifficulty == Difficulty.Easy)
         {
             SPAWN_INTERVAL = 0.75f;
         }

@@ -7,7 +7,7 @@ public class Boss42Pattern21 : BossWavePattern
     const float LASER_TIME = 3;
 
     /// <summary>
-    /// Hard rains every 0.04 s; Casual and Normal are slower.
+    /// Hard rains every 0.04 s; Easy and Normal are slower.
     /// </summary>
     float RAIN_INTERVAL = 0.04f;
 
@@ -24,7 +24,7 @@ public class Boss42Pattern21 : BossWavePattern
     {
         base.Awake();
 
-        if(SaveDataManager.GeneralData.CurrentDifficulty == Difficulty.Casual)
+        if(SaveDataManager.GeneralData.CurrentDifficulty == Difficulty.Easy)
         {
             RAIN_INTERVAL = 0.5f;
         }

@@ -7,10 +7,5 @@ public enum Difficulty
 {
 	Easy = 0,
 	Normal = 1,
-	Hard = 2,
-	/// <summary>
-	/// Old name still tested by a few boss scripts. It is a value of its own, not an alias of Easy,
-	/// so that Easy.ToString() stays "Easy"; no screen ever selects it.
-	/// </summary>
-	Casual = 3
+	Hard = 2
 }

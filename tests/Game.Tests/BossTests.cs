@@ -1,0 +1,125 @@
+using Headless;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+  /// <summary>The twelve boss fights: entry, waves, the early end by wave rank, death and the result screen.</summary>
+  public class BossTests : GameTest
+  {
+    /// <summary>A stage as the stage map leaves it (a new save, its difficulty, SelectedStage), then the gameplay level.</summary>
+    private static void LoadStage(int stage, Difficulty difficulty)
+    {
+      SaveDataManager.LoadGeneralData();
+      PlayerPrefs.SetInt("SelectedStage", stage);
+      SaveDataManager.GeneralData.CurrentDifficulty = difficulty;
+      Engine.LoadLevel("GameplayScene");
+      Engine.Step();
+    }
+
+    /// <summary>
+    /// Plays on until the boss is in: on stages 1..10 the waves run out, the pre-boss dialogue shows and its
+    /// Skip button ends it; stages 11 and 12 start the boss at once. The ship is kept immune, as the barrier
+    /// keeps it, so that the fight runs its full course.
+    /// </summary>
+    private static Enemy ReachBoss(int stage)
+    {
+      for (int i = 0; i < 3600 && stage <= 10 && !Show.Tap("Skip"); i++) Step(true);
+      for (int i = 0; i < 600 && Target() == null; i++) Step(true);
+      return Target();
+    }
+
+    private static void Step(bool immune)
+    {
+      Player.Immune = immune;
+      Engine.Step();
+    }
+
+    /// <summary>What player bullets hit: the boss (or, for the two-bodied Boss31, one of its bodies).</summary>
+    private static Enemy Target()
+    {
+      foreach (Enemy e in Enemy.ActiveEnemies)
+        if (e.tag == "Boss" && !(e is Minion)) return e;
+      return null;
+    }
+
+    private static bool IsDead(Enemy target)
+    {
+      Boss31Entity body = target as Boss31Entity;
+      return body != null ? body.Owner.IsDead : target.IsDead;
+    }
+
+    /// <summary>
+    /// Hits the boss as the ship's launcher does (a 10-point bullet every other frame, 300 a second, slow
+    /// enough for every pattern of a wave to come round) until it dies; returns the wave changes seen.
+    /// A ship that is not immune gets its lives back after each hit, so the fight goes on.
+    /// </summary>
+    private static int FightToDeath(Enemy target, bool immune)
+    {
+      int waveChanges = 0;
+      Boss.OnWaveChange += delegate { waveChanges++; };
+      for (int i = 0; i < 240 * 60 && !IsDead(target); i++)
+      {
+        if (i % 2 == 0) target.Damaged(10);
+        if (Player.Live < 3) Player.Live = 3;
+        Step(immune);
+      }
+      Assert.True(IsDead(target));
+      return waveChanges;
+    }
+
+    [Theory]
+    [InlineData(1)]
+    [InlineData(2)]
+    [InlineData(3)]
+    [InlineData(4)]
+    [InlineData(5)]
+    [InlineData(6)]
+    [InlineData(7)]
+    [InlineData(8)]
+    [InlineData(9)]
+    [InlineData(10)]
+    [InlineData(11)]
+    [InlineData(12)]
+    public void EachBossFightsEveryWaveAndDiesIntoTheResultScene(int stage)
+    {
+      LoadStage(stage, Difficulty.Hard);
+      Enemy target = ReachBoss(stage);
+      Assert.NotNull(target);
+      Assert.Equal(stage >= 11 ? 5 : 3, FightToDeath(target, true));
+
+      // Explosions, the fade-out, then the stage's unlocks and progress are saved and the result screen shows.
+      for (int i = 0; i < 8 * 60 && Engine.LevelName != "ResultScene"; i++) Engine.Step();
+      Assert.Equal("ResultScene", Engine.LevelName);
+      Assert.Equal(stage + 1, SaveDataManager.GeneralData.CurrentStage);
+      SaveDataManager.LoadGeneralData();
+      Assert.Equal(stage + 1, SaveDataManager.GeneralData.CurrentStage);
+      Assert.DoesNotContain("Exception:", Output);
+    }
+
+    /// <summary>
+    /// Boss61 has five waves ranked 3, 3, 3, 2, 1: Easy ends the fight before the first wave ranked below 3,
+    /// Normal before the first below 2, Hard fights all five. An early end leaves the health bar empty
+    /// and the next wave unstarted. Its attacks reach a ship that is not immune.
+    /// </summary>
+    [Fact]
+    public void EasyAndNormalEndTheFightEarlyByWaveRank()
+    {
+      foreach (Difficulty difficulty in new[] { Difficulty.Easy, Difficulty.Normal })
+      {
+        Engine.Reset();
+        LoadStage(11, difficulty);
+        Enemy target = ReachBoss(11);
+        int hits = 0;
+        Player.OnHit += delegate { hits++; };
+        Assert.Equal(difficulty == Difficulty.Easy ? 3 : 4, FightToDeath(target, false));
+        Assert.True(hits > 0);
+        Engine.Step();
+        Assert.Equal(0f, HUDManager.Instance.BossHealthBar.Scale.x);
+        for (int i = 0; i < 8 * 60 && Engine.LevelName != "ResultScene"; i++) Engine.Step();
+        Assert.Equal("ResultScene", Engine.LevelName);
+      }
+      Assert.DoesNotContain("Exception:", Output);
+    }
+  }
+}

@@ -511,11 +511,13 @@ public class StageSelectSceneController : SceneController {
             }
         }
         else {
+            // Stages 11 and 12 are not on the map: past stage 10 the map offers stage 10.
+            int currentStage = Mathf.Min(SaveDataManager.GeneralData.CurrentStage, 10);
             if(m_currentSelectedStage + 1 == m_unlockedMap) {
                 // Worked example: with CurrentStage 3 the index is (3 + 1) % 2 = 0, and with
                 // CurrentStage 4 it is 1. An odd stage therefore highlights the first point of the
                 // newest map, and an even stage highlights the second.
-                int highlightIndex = (SaveDataManager.GeneralData.CurrentStage + 1) % 2;
+                int highlightIndex = (currentStage + 1) % 2;
                 PointButtons[highlightIndex].SpriteController.Colors = new Color(1.0f, 1.0f, 1.0f, PointButtons[highlightIndex].SpriteController.Alpha);
                 PointHightlight[highlightIndex].CachedGameObject.SetActive(true);
             }
@@ -524,7 +526,7 @@ public class StageSelectSceneController : SceneController {
             SceneUtils.FadeSpriteRenderer(PointButtons[0].SpriteController.CachedSprite, 1.0f, 0.25f, EaseType.EaseInQuint);
             // The second point appears on every earlier map. On the newest map it appears only
             // when CurrentStage is even. With CurrentStage 3, map 2 shows only point 0.
-            if(m_currentSelectedStage + 1 != m_unlockedMap || SaveDataManager.GeneralData.CurrentStage % 2 == 0) {
+            if(m_currentSelectedStage + 1 != m_unlockedMap || currentStage % 2 == 0) {
                 PointButtons[1].SpriteController.CachedGameObject.SetActive(true);
                 SceneUtils.FadeSpriteRenderer(PointButtons[1].SpriteController.CachedSprite, 1.0f, 0.25f, EaseType.EaseInQuint);
             }

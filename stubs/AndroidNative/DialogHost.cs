@@ -22,6 +22,9 @@ namespace Headless
 			return true;
 		}
 
+		/// <summary>A native pop-up is modal: while one is open, touches and keys do not reach the game.</summary>
+		public static bool IsOpen { get { return Top() != null; } }
+
 		internal static void Opened(AndroidPopUpBase popUp)
 		{
 			s_open.Add(popUp);

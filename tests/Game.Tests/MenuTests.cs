@@ -422,6 +422,8 @@ namespace Game.Tests
 
       Tap("5-Map");
       Assert.Equal("Jakarta", map.StageName.text);
+      Assert.False(map.PointButtons[0].enabled);
+      Assert.True(map.PointButtons[1].enabled);
       Escape(3f);
       Assert.Equal("MainMenuScene", SceneManager.CurrentScene);
       Tap("PlayButton");

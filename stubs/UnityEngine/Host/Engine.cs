@@ -350,6 +350,7 @@ namespace Headless
     #region Input
     public static void TouchDown(int finger, float x, float y)
     {
+      if (Dialogs.IsOpen) return;
       s_fingers[finger] = new Finger { Position = new Vector2(x, y), Last = new Vector2(x, y), Phase = TouchPhase.Began };
     }
 
@@ -367,7 +368,7 @@ namespace Headless
       if (s_fingers.TryGetValue(finger, out f)) f.Phase = TouchPhase.Ended;
     }
 
-    public static void PressKey(KeyCode key) { Input.s_keysDown.Add(key); }
+    public static void PressKey(KeyCode key) { if (!Dialogs.IsOpen) Input.s_keysDown.Add(key); }
 
     /// <summary>The app goes to the background (true) or comes back: OnApplicationPause on every script.</summary>
     public static void ApplicationPause(bool paused)

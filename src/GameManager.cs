@@ -84,6 +84,7 @@ public class GameManager : MonoBehaviour
 	private void Start()
 	{
 		Player.Live = SaveDataManager.GeneralData.CurrentLife;
+		HUDManager.SetScore(ScoreManager.GetScore());
 		EnemyBullet.ClearBullets(true);
 		
 		// Stage IDs pair up into chapters: IDs 1 and 2 are chapter 1, 3 and 4 chapter 2, so ID 7

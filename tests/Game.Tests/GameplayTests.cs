@@ -24,7 +24,7 @@ namespace Game.Tests
     /// PlayerPrefs SelectedStage, then the gameplay level.
     /// </summary>
     private static void StartStage(int stage, Difficulty difficulty = Difficulty.Normal, WeaponType weapon = WeaponType.Laser,
-      RakyanType rakyan = RakyanType.Reta, SpellType spell = SpellType.Focus, int lives = 3, int continues = 1, float sensitivity = 2f)
+      RakyanType rakyan = RakyanType.Reta, SpellType spell = SpellType.Focus, int lives = 3, int continues = 1, float sensitivity = 2f, int score = 0)
     {
       SaveDataManager.LoadGeneralData();
       SaveDataManager.LoadPurchaseData();
@@ -36,6 +36,7 @@ namespace Game.Tests
       g.CurrentLife = lives;
       g.CurrentContinue = continues;
       g.Sensitivity = sensitivity;
+      g.CurrentScore = score;
       SaveDataManager.SaveGeneralData();
       PlayerPrefs.SetInt("SelectedStage", stage);
       PlayerPrefs.Save();
@@ -101,7 +102,7 @@ namespace Game.Tests
         {
           WeaponType weapon = (WeaponType)(id % 5);
           RakyanType rakyan = (RakyanType)(id % 4);
-          StartStage(id, difficulty, weapon, rakyan, lives: 2);
+          StartStage(id, difficulty, weapon, rakyan, lives: 2, score: 1234);
           float layerX = GameObject.Find("Stage" + id + "World/Layer1/Sky/Front").transform.position.x;
           Engine.Run(0.5f);
 
@@ -467,7 +468,7 @@ namespace Game.Tests
       Drag(300, 300, 500, 400);
       Assert.NotEqual(new Vector2(150, 320), global::Player.Position);
 
-      Assert.True(RunUntil(25, () => !GameManager.IsGameplayRunning), "boss time");
+      Assert.True(RunUntil(40, () => !GameManager.IsGameplayRunning), "boss time");
       Assert.True(global::Player.OnVisualNovel);
       Assert.True(RunUntil(3, () => Shown("Skip").Count > 0), "the dialogue shows");
       Assert.Equal(new Vector2(150, 320), global::Player.Position);

@@ -212,11 +212,11 @@ public class Bomb : MonoBehaviour
 					}
 					else if(i == 2)
 					{
-						scratchPosition = new Vector2(UnityEngine.Random.Range(OFFSET, 480.0f), UnityEngine.Random.Range(OFFSET, 641.0f));
+						scratchPosition = new Vector2(UnityEngine.Random.Range(OFFSET, 480.0f), UnityEngine.Random.Range(OFFSET, 320.0f));
 					}
 					else if(i == 3)
 					{
-						scratchPosition = new Vector2(UnityEngine.Random.Range(480.0f, 811.0f), UnityEngine.Random.Range(OFFSET, 641.0f));
+						scratchPosition = new Vector2(UnityEngine.Random.Range(480.0f, 811.0f), UnityEngine.Random.Range(OFFSET, 320.0f));
 					}
 					
 					_isQuadrantFilled[i] = true;

@@ -368,6 +368,24 @@ namespace Game.Tests
     // ---- job 7 ----------------------------------------------------------------------------------
 
     [Fact]
+    public void TheHitBombScratchesOnlyWithinItsSlashingArea()
+    {
+      StartStage(1, lives: 5);
+      Engine.Run(Entry);
+      for (int bomb = 0; bomb < 20; bomb++)
+      {
+        Bomb.Activate();
+        for (int frame = 0; frame < 90; frame++)
+        {
+          Engine.Step();
+          foreach (Vector2 p in Shown("BombScratch"))
+            Assert.True(p.x >= 150 && p.x <= 811 && p.y >= 150 && p.y <= 491, "bomb " + bomb + " scratch at " + p);
+        }
+        Engine.Run(1f);
+      }
+    }
+
+    [Fact]
     public void PauseStopsTheStageResumeGoesOnAndQuittingSavesLifeAndScore()
     {
       StartStage(1, Difficulty.Easy, lives: 4);

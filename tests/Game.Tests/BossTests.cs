@@ -7,16 +7,6 @@ namespace Game.Tests
   /// <summary>The twelve boss fights: entry, waves, the early end by wave rank, death and the result screen.</summary>
   public class BossTests : GameTest
   {
-    /// <summary>A stage as the stage map leaves it (a new save, its difficulty, SelectedStage), then the gameplay level.</summary>
-    private static void LoadStage(int stage, Difficulty difficulty)
-    {
-      SaveDataManager.LoadGeneralData();
-      PlayerPrefs.SetInt("SelectedStage", stage);
-      SaveDataManager.GeneralData.CurrentDifficulty = difficulty;
-      Engine.LoadLevel("GameplayScene");
-      Engine.Step();
-    }
-
     /// <summary>
     /// Plays on until the boss is in: on stages 1..10 the waves run out, the pre-boss dialogue shows and its
     /// Skip button ends it; stages 11 and 12 start the boss at once. The ship is kept immune, as the barrier
@@ -83,7 +73,7 @@ namespace Game.Tests
     [InlineData(12)]
     public void EachBossFightsEveryWaveAndDiesIntoTheResultScene(int stage)
     {
-      LoadStage(stage, Difficulty.Hard);
+      StartStage(stage, Difficulty.Hard);
       Enemy target = ReachBoss(stage);
       Assert.NotNull(target);
       Assert.Equal(stage >= 11 ? 5 : 3, FightToDeath(target, true));
@@ -108,7 +98,7 @@ namespace Game.Tests
       foreach (Difficulty difficulty in new[] { Difficulty.Easy, Difficulty.Normal })
       {
         Engine.Reset();
-        LoadStage(11, difficulty);
+        StartStage(11, difficulty);
         Enemy target = ReachBoss(11);
         int hits = 0;
         Player.OnHit += delegate { hits++; };

@@ -38,6 +38,30 @@ namespace Game.Tests
       Engine.Run(seconds);
     }
 
+    /// <summary>
+    /// Loads the gameplay level for a stage as the stage map leaves it: the saved game with this
+    /// difficulty, and PlayerPrefs SelectedStage.
+    /// </summary>
+    protected static void StartStage(int stage, Difficulty difficulty)
+    {
+      SaveDataManager.LoadGeneralData();
+      SaveDataManager.GeneralData.CurrentDifficulty = difficulty;
+      UnityEngine.PlayerPrefs.SetInt("SelectedStage", stage);
+      Engine.LoadLevel("GameplayScene");
+      Engine.Step();
+    }
+
+    /// <summary>Runs frames until the condition holds or the seconds run out; true if it held.</summary>
+    protected static bool RunUntil(float seconds, Func<bool> condition)
+    {
+      for (int i = 0; i < (int)(seconds * 60); i++)
+      {
+        Engine.Step();
+        if (condition()) return true;
+      }
+      return false;
+    }
+
     public void Dispose()
     {
       Engine.Reset();

@@ -20,8 +20,8 @@ namespace Game.Tests
     private const float Entry = 2.5f;
 
     /// <summary>
-    /// Starts a stage as the stage map does: the save (equipment, difficulty, lives, continues),
-    /// PlayerPrefs SelectedStage, then the gameplay level.
+    /// Starts a stage as the stage map does, with this equipment, lives, continues, sensitivity and
+    /// score saved.
     /// </summary>
     private static void StartStage(int stage, Difficulty difficulty = Difficulty.Normal, WeaponType weapon = WeaponType.Laser,
       RakyanType rakyan = RakyanType.Reta, SpellType spell = SpellType.Focus, int lives = 3, int continues = 1, float sensitivity = 2f, int score = 0)
@@ -29,7 +29,6 @@ namespace Game.Tests
       SaveDataManager.LoadGeneralData();
       SaveDataManager.LoadPurchaseData();
       GeneralData g = SaveDataManager.GeneralData;
-      g.CurrentDifficulty = difficulty;
       g.CurrentEquippedWeapon = weapon;
       g.CurrentEquippedRakyan = rakyan;
       g.CurrentEquippedSpell = spell;
@@ -38,22 +37,8 @@ namespace Game.Tests
       g.Sensitivity = sensitivity;
       g.CurrentScore = score;
       SaveDataManager.SaveGeneralData();
-      PlayerPrefs.SetInt("SelectedStage", stage);
-      PlayerPrefs.Save();
       UnityEngine.Random.seed = 1;
-      Engine.LoadLevel("GameplayScene");
-      Engine.Step();
-    }
-
-    /// <summary>Runs frames until the condition holds or the seconds run out; true if it held.</summary>
-    private static bool RunUntil(float seconds, Func<bool> condition)
-    {
-      for (int i = 0; i < (int)(seconds * 60); i++)
-      {
-        Engine.Step();
-        if (condition()) return true;
-      }
-      return false;
+      GameTest.StartStage(stage, difficulty);
     }
 
     /// <summary>Screen positions of the shown sprites of that name.</summary>

@@ -11,27 +11,6 @@ namespace Game.Tests
     private static readonly string[] Stages = { "1-1", "1-2", "2-1", "2-2", "3-1", "3-2", "4-1", "4-2", "5-1", "5-2" };
     private static readonly string[] EnemyBulletPools = { "BulletBasic", "BulletSlow", "BulletSeek" };
 
-    /// <summary>Loads the gameplay level for a stage the way the stage map does: save data, SelectedStage, level.</summary>
-    private static void StartStage(int stageId, Difficulty difficulty)
-    {
-      SaveDataManager.LoadGeneralData();
-      SaveDataManager.GeneralData.CurrentDifficulty = difficulty;
-      PlayerPrefs.SetInt("SelectedStage", stageId);
-      Engine.LoadLevel("GameplayScene");
-      Engine.Step();
-    }
-
-    /// <summary>Runs frames until the condition holds or the seconds run out; true if it held.</summary>
-    private static bool RunUntil(float seconds, System.Func<bool> condition)
-    {
-      for (int i = 0; i < (int)(seconds * 60); i++)
-      {
-        Engine.Step();
-        if (condition()) return true;
-      }
-      return false;
-    }
-
     /// <summary>The live objects of a pool, as its behaviour (the pool's own list).</summary>
     private static List<T> Active<T>(string pool) where T : MonoBehaviour
     {

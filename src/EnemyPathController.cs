@@ -57,7 +57,10 @@ public class EnemyPathController : MonoBehaviour
         TimeManager.RegisterPausedComponent(this);
     }
 
-    void OnEnable()
+    /// <summary>
+    /// Also called by PathWaveManager on each spawn, since pooled enemies are reused.
+    /// </summary>
+    public void Start()
     {
         _isAlreadyShoot = false;
     }

@@ -81,7 +81,10 @@ public class EnemyTriPointController : MonoBehaviour
         TimeManager.RegisterPausedComponent(this);   
     }
 
-    void OnEnable()
+    /// <summary>
+    /// Also called by TriPointWaveManager on each spawn, since pooled enemies are reused.
+    /// </summary>
+    public void Start()
     {
         _triPointState = new StateMachine(EnemyComeIn);
         _alreadyShoot = false;

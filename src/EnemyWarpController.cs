@@ -75,7 +75,10 @@ public class EnemyWarpController : MonoBehaviour
         TimeManager.RegisterPausedComponent(this);      
     }
 
-    void OnEnable()
+    /// <summary>
+    /// Also called by WarpWaveManager on each spawn, since pooled enemies are reused.
+    /// </summary>
+    public void Start()
     {
         _warpPointState = new StateMachine(EnemyStay);
         _alreadyShoot = false;

@@ -109,6 +109,7 @@ public class PathWaveManager : MonoBehaviour
                 enemies.Speed = waveData.UnitSpeed;
                 enemies.StartShootAt = waveData.StartShootAt;
                 enemies.StopShootAt = waveData.StopShootAt;
+                enemies.Start();
 
                 waveData.WaveProgressTime = 0.0f;
                 --waveData.Unit;

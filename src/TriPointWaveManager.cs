@@ -79,6 +79,7 @@ public class TriPointWaveManager : MonoBehaviour
                 enemies.Floating = triPointing.Floating;
                 enemies.Range = triPointing.Range;
                 enemies.FloatSpeed = triPointing.FloatSpeed;
+                enemies.Start();
 
                 ++_currentWaveIndex;
             }

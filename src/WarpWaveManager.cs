@@ -99,6 +99,7 @@ public class WarpWaveManager : MonoBehaviour
             enemies.Floating = warp.Floating;
             enemies.Range = warp.Range;
             enemies.FloatSpeed = warp.FloatSpeed;
+            enemies.Start();
 
             _warpPointsToSpawn.Remove(warp);
         }

@@ -48,6 +48,11 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 		s_paidForTest.Add(sku);
 	}
 
+	internal static void ForgetPaidForTest()
+	{
+		s_paidForTest.Clear();
+	}
+
 	public void loadStore()
 	{
 		IsConnectingToServiceInProcess = true;

@@ -1,5 +1,6 @@
 // Host side of the Android Native stand-in (namespace Headless, not part of the plug-in): the
-// start's `answer N` and tests press pop-up buttons here, and switch the stand-in device offline.
+// start's `answer N` and tests press pop-up buttons here; the stand-in device is offline by a setting or a test.
+using System;
 using System.Collections.Generic;
 
 namespace Headless
@@ -40,7 +41,12 @@ namespace Headless
 
 	public static class Device
 	{
-		/// <summary>Whether the stand-in device has internet (true unless the host sets it off).</summary>
-		public static bool Online { get; set; } = true;
+		/// <summary>
+		/// Whether the stand-in device has internet: at the start, true unless the environment variable
+		/// GAME_OFFLINE is 1; a test may set it.
+		/// </summary>
+		public static bool Online { get; set; } = OnlineAtStart();
+
+		internal static bool OnlineAtStart() { return Environment.GetEnvironmentVariable("GAME_OFFLINE") != "1"; }
 	}
 }

@@ -1,17 +1,12 @@
-// Stand-in for UnityEngine.Random (Unity 4): one seeded generator, so runs repeat; setting seed restarts it.
+// Stand-in for UnityEngine.Random (Unity 4): one seeded generator, so runs repeat; Headless.Engine.Reset restarts it.
 namespace UnityEngine
 {
     public sealed class Random
     {
         const int DefaultSeed = 12345;
-        static int s_seed = DefaultSeed;
         static System.Random s_rng = new System.Random(DefaultSeed);
 
-        public static int seed
-        {
-            get { return s_seed; }
-            set { s_seed = value; s_rng = new System.Random(value); }
-        }
+        internal static void Restart() { s_rng = new System.Random(DefaultSeed); }
 
         // 0..1, both ends possible.
         public static float value { get { return (float)(s_rng.Next(0, 16777217) / 16777216.0); } }

@@ -37,7 +37,6 @@ namespace Game.Tests
       g.Sensitivity = sensitivity;
       g.CurrentScore = score;
       SaveDataManager.SaveGeneralData();
-      UnityEngine.Random.seed = 1;
       GameTest.StartStage(stage, difficulty);
     }
 
@@ -373,20 +372,24 @@ namespace Game.Tests
     [Fact]
     public void PauseStopsTheStageResumeGoesOnAndQuittingSavesLifeAndScore()
     {
-      StartStage(1, Difficulty.Easy, lives: 4);
-      Engine.Run(Entry + 1f);
+      StartStage(1, Difficulty.Easy, lives: 5);
+      // A warp enemy on its way out, done firing.
+      Enemy enemy = null;
+      Assert.True(RunUntil(15, () => (enemy = Enemy.ActiveEnemies.FirstOrDefault(e => e.GetComponent<EnemyWarpController>() != null
+        && e.Position.x > e.GetComponent<EnemyWarpController>().StayPoint.x + 40f)) != null));
       Assert.True(Show.Tap("PauseButton"));
       Engine.Run(0.6f);
       Assert.True(TimeManager.IsGlobalPause);
-      Enemy enemy = Enemy.ActiveEnemies[0];
       Vector2 at = enemy.Position;
       Engine.Run(1f);
       Assert.Equal(at, enemy.Position);
 
       Assert.True(Show.Tap("Resume"));
-      Engine.Run(1.5f);
-      Assert.False(TimeManager.IsGlobalPause);
-      Assert.NotEqual(at, enemy.Position);
+      Assert.True(RunUntil(2f, () => !TimeManager.IsGlobalPause));
+      Engine.Step();
+      Assert.True(enemy.Position.x > at.x, "a resumed enemy carries on leaving");
+      Assert.DoesNotContain(Shown("BulletBasic"), b => Vector2.Distance(b, enemy.Position) < 60f);
+      Engine.Run(1f);
 
       Assert.True(Show.Tap("PauseButton"));
       Engine.Run(0.6f);
@@ -401,13 +404,13 @@ namespace Game.Tests
       Engine.Run(0.6f);
       Assert.True(Show.Tap("Back"));
       Engine.Run(1f);
-      int score = ScoreManager.GetScore();
+      int score = ScoreManager.GetScore(), lives = Player.Live;
       Assert.True(Show.Tap("Yes"));
       Engine.Run(1f);
       Assert.Equal("MainScene", Engine.LevelName);
       Assert.Equal("StageSelectScene", SceneManager.CurrentScene);
       SaveDataManager.LoadGeneralData();
-      Assert.Equal(4, SaveDataManager.GeneralData.CurrentLife);
+      Assert.Equal(lives, SaveDataManager.GeneralData.CurrentLife);
       Assert.Equal(score, SaveDataManager.GeneralData.CurrentScore);
     }
 

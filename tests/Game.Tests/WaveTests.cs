@@ -115,16 +115,19 @@ namespace Game.Tests
       Assert.Equal(2, pickups.Count);
       Pickup first = pickups[0];
       Vector2 last = first.Position;
-      int score = ScoreManager.GetScore(), pickupScore = 0, bulletsBefore = 0, bulletsAtHit = -1;
+      int score = ScoreManager.GetScore(), pickupScore = 0, bulletsBefore = 0, bulletsAtHit = -1, flying = pickups.Count;
       float pickupMiss = -1f;
       bool bombAtHit = false;
       RunUntil(10f, () =>
       {
+        int flyingNow = pickups.FindAll(p => p.gameObject.activeSelf).Count;
         if (pickupMiss < 0f && !first.gameObject.activeSelf)
         {
           pickupMiss = Vector2.Distance(last, Player.Position);
-          pickupScore = ScoreManager.GetScore() - score;
+          // Both pickups may reach the ship in the same frame: the score of one.
+          pickupScore = (ScoreManager.GetScore() - score) / (flying - flyingNow);
         }
+        flying = flyingNow;
         last = first.Position;
         score = ScoreManager.GetScore();
         if (bulletsAtHit < 0 && Player.Live < 3)

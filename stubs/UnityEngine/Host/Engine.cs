@@ -344,6 +344,9 @@ namespace Headless
       Resources.ClearCache();
       Triggers.Clear();
       Holoville.HOTween.HOTween.Kill();
+      UnityEngine.Random.Restart();
+      Device.Online = Device.OnlineAtStart();
+      AndroidInAppPurchaseManager.ForgetPaidForTest();
     }
     #endregion
 

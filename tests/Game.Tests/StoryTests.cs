@@ -51,7 +51,7 @@ namespace Game.Tests
       string screen = Show.Screen();
       Assert.Contains("sprite Prologue1", screen);
       Assert.DoesNotContain("Prologue2", screen);
-      Assert.Contains("text   Subtitle (480, 60) \"A hundred years ago,\\nseven gates were sealed.\"", screen);
+      Assert.Contains("text   Subtitle (480, 60) \"Prologue,\\nsubtitle 1\"", screen);
 
       Engine.Run(3);
       Assert.Null(GameObject.Find("Subtitle"));
@@ -59,9 +59,9 @@ namespace Game.Tests
       screen = Show.Screen();
       Assert.Contains("sprite Prologue2", screen);
       Assert.DoesNotContain("Prologue1", screen);
-      Assert.Contains("\"Their keepers swore to guard them forever.\"", screen);
+      Assert.Contains("\"Prologue, subtitle 2\"", screen);
       Engine.Run(4);
-      Assert.Contains("\"But seals grow old.\"", Show.Screen());
+      Assert.Contains("\"Prologue, subtitle 3\"", Show.Screen());
 
       Engine.Run(4);
       Assert.Equal("MainScene", Engine.LevelName);
@@ -78,10 +78,10 @@ namespace Game.Tests
 
       // A tap while the line is written shows all of it; the next tap goes on.
       TapAndWait(0.1f);
-      Assert.StartsWith("Long ago the seven gates were sealed", Text("Narrative"));
-      Assert.EndsWith("quiet.\n", Text("Narrative"));
+      Assert.StartsWith("Scene1Prologue, line 1", Text("Narrative"));
+      Assert.EndsWith("line 1\n", Text("Narrative"));
       TapAndWait(2);
-      Assert.EndsWith("quiet.\n\nTonight the first seal has broken.\n", Text("Narrative"));
+      Assert.EndsWith("line 1\n\nScene1Prologue, line 2\n", Text("Narrative"));
 
       // The actor enters with the dialogue box and speaks.
       Assert.Equal(0f, Alpha("RetaNormal"));
@@ -90,17 +90,17 @@ namespace Game.Tests
       Assert.Equal(1f, Alpha("RetaSmile"));
       Assert.Equal(1f, Alpha("Box"));
       Assert.Equal("Reta", Text("Name"));
-      Assert.Equal("\"Wake up! Something is coming through the forest.\"\n", Text("Dialogue"));
+      Assert.Equal("\"Scene1Prologue, line 3\"\n", Text("Dialogue"));
       Assert.Equal("", Text("Narrative"));
 
       // Her expression changes as her next line appears.
       TapAndWait(3);
       Assert.Equal(0f, Alpha("RetaSmile"));
       Assert.Equal(1f, Alpha("RetaAngry"));
-      Assert.StartsWith("\"Do not just stand there.", Text("Dialogue"));
+      Assert.StartsWith("\"Scene1Prologue, line 4", Text("Dialogue"));
 
       TapAndWait(3);
-      Assert.StartsWith("You take up the charm", Text("Dialogue"));
+      Assert.StartsWith("Scene1Prologue, line 5", Text("Dialogue"));
       Assert.DoesNotContain("text   Name", Show.Screen());
 
       // She leaves with the box, and the novel ends in the tutorial of stage 1.

@@ -133,21 +133,10 @@ public class Enemy : MonoBehaviour
     #region Handling
 
     /// <summary>
-    /// Takes the damage off health while active and vulnerable; health stops at zero, which
-    /// marks the enemy dead.
+    /// Each kind of enemy takes damage its own way (Boss, Minion, Boss31Entity, Boss32Claw).
     /// </summary>
     public virtual void Damaged(int amount)
     {
-        if (!_go.activeInHierarchy || !IsVulnerable)
-        {
-            return;
-        }
-
-        _health = Mathf.Max(_health - amount, 0);
-        if (_health <= 0)
-        {
-            _isDead = true;
-        }
     }
 
     public virtual int GetHealth()

@@ -2,11 +2,8 @@
 // loading an interstitial answers at once that it failed to load, and showing one shows nothing.
 public class AndroidAdMobController : SA_Singleton<AndroidAdMobController>
 {
-	private string m_interstitialUnitId;
-
 	public void Init(string adUnitId)
 	{
-		m_interstitialUnitId = adUnitId;
 	}
 
 	public void LoadInterstitialAd()

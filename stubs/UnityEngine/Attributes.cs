@@ -1,4 +1,4 @@
-// Stand-in for the Unity 4 attributes and small enums src/ uses.
+// Stand-in for the Unity 4 attributes and small enums src/ uses, and SystemInfo (the stand-in device's id).
 using System;
 
 namespace UnityEngine

@@ -13,7 +13,6 @@ namespace UnityEngine
   {
     public AudioClip clip;
     public float volume = 1f;
-    public float pitch = 1f;
     public bool loop;
     public bool mute;
     public bool playOnAwake = true;
@@ -29,8 +28,6 @@ namespace UnityEngine
       m_time = 0f;
     }
 
-    public void PlayOneShot(AudioClip oneShot) { }
-    public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
     public void Stop() { m_playing = false; m_time = 0f; }
     public void Pause() { m_playing = false; }
 
@@ -38,7 +35,7 @@ namespace UnityEngine
     internal void Advance(float deltaTime)
     {
       if (!m_playing) return;
-      m_time += deltaTime * pitch;
+      m_time += deltaTime;
       if (m_time >= clip.length)
       {
         if (loop) m_time -= clip.length;

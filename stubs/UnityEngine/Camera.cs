@@ -4,7 +4,6 @@ namespace UnityEngine
   public class Camera : Behaviour
   {
     public float orthographicSize = 320f;
-    public bool orthographic = true;
 
     private static Camera s_main;
 

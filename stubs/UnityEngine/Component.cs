@@ -19,16 +19,8 @@ namespace UnityEngine
 
     public T GetComponent<T>() where T : Component { return m_gameObject.GetComponent<T>(); }
     public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-    public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
-    public T[] GetComponents<T>() where T : Component { return m_gameObject.GetComponents<T>(); }
     public T GetComponentInChildren<T>() where T : Component { return m_gameObject.GetComponentInChildren<T>(); }
     public T[] GetComponentsInChildren<T>() where T : Component { return m_gameObject.GetComponentsInChildren<T>(); }
-    public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-    public bool CompareTag(string t) { return m_gameObject.tag == t; }
-
-    public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
-    public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
-    public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
 
     public Renderer renderer { get { return m_gameObject.renderer; } }
     public Collider collider { get { return m_gameObject.collider; } }

@@ -61,8 +61,6 @@ namespace UnityEngine
       if (wasActive != isActive) Headless.Engine.ActiveChanged(this, isActive);
     }
 
-    public bool CompareTag(string t) { return tag == t; }
-
     #region Components
     public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 
@@ -70,13 +68,6 @@ namespace UnityEngine
     {
       foreach (Component c in m_components)
         if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
-      return null;
-    }
-
-    public Component GetComponent(string type)
-    {
-      foreach (Component c in m_components)
-        if (!c.m_destroyed && c.GetType().Name == type) return c;
       return null;
     }
 
@@ -135,12 +126,6 @@ namespace UnityEngine
     #endregion
 
     #region Messages
-    public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
-    public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-
-    public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
     /// <summary>Calls the method of that name, public or private, with the value or with no argument, on every script of this object.</summary>
     public void SendMessage(string methodName, object value, SendMessageOptions options)
     {

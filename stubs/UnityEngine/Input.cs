@@ -13,7 +13,6 @@ namespace UnityEngine
     public Vector2 position { get; internal set; }
     public Vector2 deltaPosition { get; internal set; }
     public float deltaTime { get; internal set; }
-    public int tapCount { get; internal set; }
     public TouchPhase phase { get; internal set; }
   }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity 4's 3-D physics as the game uses it: box colliders whose overlaps the engine reports each frame (Headless.Physics).
+// Stand-in for Unity 4's 3-D physics as the game uses it: box colliders whose overlaps the engine reports each frame (Headless.Triggers).
 namespace UnityEngine
 {
   public class Collider : Component

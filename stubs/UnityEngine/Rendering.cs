@@ -1,6 +1,4 @@
 // Stand-in for Unity 4 rendering: renderers, sprites, textures, materials and shaders. Nothing is drawn; art is a blank placeholder.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
   public class Renderer : Component
@@ -64,7 +62,6 @@ namespace UnityEngine
 
   public class Material : Object
   {
-    private readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
     public Shader shader;
     public Texture mainTexture;
     public Vector2 mainTextureOffset;
@@ -79,10 +76,9 @@ namespace UnityEngine
       mainTextureOffset = source.mainTextureOffset;
       color = source.color;
       name = source.name;
-      foreach (KeyValuePair<string, float> p in source.m_floats) m_floats[p.Key] = p.Value;
     }
 
-    public void SetFloat(string propertyName, float value) { m_floats[propertyName] = value; }
-    public float GetFloat(string propertyName) { float v; return m_floats.TryGetValue(propertyName, out v) ? v : 0f; }
+    // Shader properties draw nothing here.
+    public void SetFloat(string propertyName, float value) { }
   }
 }

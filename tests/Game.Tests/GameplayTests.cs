@@ -267,6 +267,13 @@ namespace Game.Tests
       Assert.True(GameManager.OnBarrier);
       Engine.Run(2f);
       Assert.InRange(HUDManager.Instance.SpecialBar.Scale.x, 0.45f, 0.55f);   // 4 s barrier of the laser, half gone
+      // A pause stops the barrier; the bullet time outlasts it.
+      Assert.True(Show.Tap("PauseButton"));
+      Engine.Run(0.6f);
+      Assert.Equal(0f, TimeManager.GlobalSpeedMultiplier);
+      Assert.True(Show.Tap("Resume"));
+      Assert.True(RunUntil(2f, () => !TimeManager.IsGlobalPause));
+      Assert.InRange(TimeManager.GlobalSpeedMultiplier, 0.01f, 0.99f);
       Assert.True(RunUntil(2.2f, () => !GameManager.OnBarrier));
       Assert.Equal(1f, TimeManager.GlobalSpeedMultiplier);
 
@@ -409,6 +416,7 @@ namespace Game.Tests
       Engine.Run(1f);
       Assert.Equal("MainScene", Engine.LevelName);
       Assert.Equal("StageSelectScene", SceneManager.CurrentScene);
+      Assert.False(TimeManager.IsGlobalPause);   // a level load ends the pause
       SaveDataManager.LoadGeneralData();
       Assert.Equal(lives, SaveDataManager.GeneralData.CurrentLife);
       Assert.Equal(score, SaveDataManager.GeneralData.CurrentScore);
@@ -451,12 +459,16 @@ namespace Game.Tests
     [Fact]
     public void NoOnTheContinueMenuGoesToTheStageMapAndAContinueGivesTheLifeBonusesAgain()
     {
-      StartStage(1, Difficulty.Normal, lives: 1, continues: 2);
+      StartStage(1, Difficulty.Normal, lives: 1, continues: 2, score: 100000);
       SaveDataManager.GeneralData.IsAlreadyGotFirstLifeBonus = true;
       SaveDataManager.GeneralData.IsAlreadyGotSecondLifeBonus = true;
       Assert.True(RunUntil(40, () => Shown("Yes").Count > 0), "continue menu");
       Assert.False(SaveDataManager.GeneralData.IsAlreadyGotFirstLifeBonus);
       Assert.False(SaveDataManager.GeneralData.IsAlreadyGotSecondLifeBonus);
+      // The score is halved, shown, and the life bonuses count from there.
+      Assert.InRange(ScoreManager.GetScore(), 50000, 60000);
+      Assert.Equal(SaveDataManager.GeneralData.CurrentBaseScoreForLifeBonus, ScoreManager.GetScore());
+      Assert.Equal("SCORE " + ScoreManager.GetScore(), HUDManager.Instance.Score.text);
       Engine.Run(1.5f);
       Assert.True(Show.Tap("No"));
       Engine.Run(1f);

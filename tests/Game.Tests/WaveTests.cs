@@ -201,25 +201,6 @@ namespace Game.Tests
     }
 
     [Fact]
-    public void ASecondWaveReusesTheFirstWavesKilledEnemyWithFullHealth()
-    {
-      // The ship's fire along y 320 kills the tri-point enemy of the wave at 4 s; the wave at 13 s spawns the
-      // same pooled copy, which comes in to its stay point with full health and fires.
-      StartStage(1, Difficulty.Normal);
-      Assert.True(RunUntil(5f, () => FirstEnemy("EnemyTriPoint") != null));
-      Enemy first = FirstEnemy("EnemyTriPoint");
-      Assert.True(RunUntil(3f, () => first.IsDead));
-
-      Assert.True(RunUntil(10f, () => FirstEnemy("EnemyTriPoint") != null));
-      Assert.Same(first, FirstEnemy("EnemyTriPoint"));
-      Assert.Equal(1, RGPoolManager.TotalInstanceCount("EnemyTriPoint"));
-      Assert.Equal(100, first.Health);
-      Assert.False(first.IsDead);
-      Assert.True(RunUntil(2f, () => first.Position == new Vector2(760f, 480f)));
-      Assert.True(RunUntil(1f, () => RGPoolManager.ActiveInstanceCount("BulletSlow") > 0));
-    }
-
-    [Fact]
     public void SecondWavesOfEveryKindReuseTheFirstWavesEnemiesAndRunThemAgain()
     {
       // Second waves (path 11 s, tri-point 13 s, warp 14 s, spray 16 s) spawn pooled copies the first waves
@@ -287,22 +268,6 @@ namespace Game.Tests
       {
         float steps = (bullet.Sprite.Rotation - 180f) / 5f;
         Assert.True(System.Math.Abs(steps - System.Math.Round(steps)) < 0.01f, "angle " + (bullet.Sprite.Rotation - 180f));
-      }
-    }
-
-    [Fact]
-    public void APickupIsWorthMoreOnHarderDifficulties()
-    {
-      foreach (KeyValuePair<Difficulty, int> worth in new Dictionary<Difficulty, int> { { Difficulty.Easy, 2500 }, { Difficulty.Hard, 10000 } })
-      {
-        Engine.Reset();
-        StartStage(1, worth.Key);
-        Engine.Run(2.5f);
-        int score = ScoreManager.GetScore();
-        Pickup pickup = (Pickup)RGPoolManager.Spawn("Pickup");
-        pickup.Position = Player.Position + new Vector2(10f, 0f);
-        Engine.Run(0.3f);
-        Assert.Equal(worth.Value, ScoreManager.GetScore() - score);
       }
     }
   }

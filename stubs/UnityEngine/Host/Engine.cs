@@ -29,14 +29,7 @@ namespace Headless
     public static bool QuitRequested { get; set; }
 
     /// <summary>The folder holding Resources/ and Levels/ (copied beside the program).</summary>
-    public static string ContentRoot
-    {
-      get
-      {
-        string env = Environment.GetEnvironmentVariable("GAME_CONTENT_PATH");
-        return string.IsNullOrEmpty(env) ? AppContext.BaseDirectory : env;
-      }
-    }
+    public static string ContentRoot { get { return AppContext.BaseDirectory; } }
 
     #region Scene
     internal static void Register(GameObject go) { s_objects.Add(go); }
@@ -400,7 +393,7 @@ namespace Headless
       {
         Finger f = p.Value;
         f.Time += Time.FrameTime;
-        touches.Add(new Touch { fingerId = p.Key, position = f.Position, deltaPosition = f.Position - f.Last, deltaTime = f.Time, phase = f.Phase, tapCount = 1 });
+        touches.Add(new Touch { fingerId = p.Key, position = f.Position, deltaPosition = f.Position - f.Last, deltaTime = f.Time, phase = f.Phase });
         f.Time = 0;
       }
       Input.s_touches = touches.ToArray();

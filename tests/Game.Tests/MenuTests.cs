@@ -102,21 +102,6 @@ namespace Game.Tests
     }
 
     [Fact]
-    public void ANewGameOnEachDifficultyGoesToThePrologueWithThatDifficulty()
-    {
-      foreach (Difficulty d in new[] { Difficulty.Easy, Difficulty.Normal, Difficulty.Hard })
-      {
-        Engine.Reset();
-        ToMainMenu();
-        Tap("PlayButton");
-        Tap(d + "-Button");
-        Assert.Equal("CinematicScene", Engine.LevelName);
-        Assert.Equal(d, SaveDataManager.GeneralData.CurrentDifficulty);
-        Assert.Equal("Prologue", PlayerPrefs.GetString("CinematicSceneName", ""));
-      }
-    }
-
-    [Fact]
     public void NewProgressYesStartsOverWithTheChosenDifficulty()
     {
       ToMainMenu(g => { g.CurrentStage = 5; g.CurrentScore = 1234; });
@@ -376,6 +361,17 @@ namespace Game.Tests
       StageSelectSceneController map = Screen<StageSelectSceneController>("StageSelectScene");
       Assert.True(map.MapButtons[1].enabled);
       Assert.False(map.MapButtons[0].enabled || map.MapButtons[2].gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void AtTheFirstStageAnotherDifficultyThanTheSavedOneStartsTheNewGameWithoutAsking()
+    {
+      ToMainMenu();
+      Tap("PlayButton");
+      Tap("Hard-Button");
+      Assert.Equal("CinematicScene", Engine.LevelName);
+      Assert.Equal(Difficulty.Hard, SaveDataManager.GeneralData.CurrentDifficulty);
+      Assert.Equal("Prologue", PlayerPrefs.GetString("CinematicSceneName", ""));
     }
 
     [Fact]

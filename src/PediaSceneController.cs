@@ -149,6 +149,11 @@ public class PediaSceneController : SceneController
         for(int i =0; i < CurrentImages.Count; i++) {
             SceneUtils.FadeSpriteRenderer(CurrentImages[i], 1f, TRANSITION_TIME, EaseType.EaseInQuint);
         }
+        for(int i = 0; i < CurrentTexts.Count; i++) {
+            Color color = CurrentTexts[i].color;
+            color.a = 1;
+            HOTween.To(CurrentTexts[i], TRANSITION_TIME, new TweenParms().Prop("color", color).Ease(EaseType.EaseInQuint));
+        }
 
         // Buttons stay disabled until the fade-in finishes, so no click can start a new transition
         // mid-fade.

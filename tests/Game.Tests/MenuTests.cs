@@ -318,6 +318,7 @@ namespace Game.Tests
     {
       ToMainMenu();
       Tap("PediaButton");
+      Assert.Contains("\"Entry 1, page 1\"", Show.Screen());
       PediaSceneController pedia = Screen<PediaSceneController>("PediaScene");
       Func<int, Vector3> item = i => pedia.PathScroll.Childs[i].GetComponent<PediaItem>().Button.transform.position;
 

@@ -219,6 +219,7 @@ namespace Game.Tests
 
       Tap("SpellButton");
       Tap("Spread-Button", 1f);
+      Assert.Contains("sprite Glow (640, 180)", Show.Screen());
       Escape();
       Assert.Equal("EquipScene", SceneManager.CurrentScene);
 

@@ -58,6 +58,29 @@ namespace Game.Tests
       return waveChanges;
     }
 
+    /// <summary>Hits the boss for its wave's health, as soon as it takes hits, until the wave changes.</summary>
+    private static void ClearWave(Enemy target)
+    {
+      bool changed = false;
+      BossDelegate onChange = delegate { changed = true; };
+      Boss.OnWaveChange += onChange;
+      for (int i = 0; i < 600 && !changed; i++)
+      {
+        target.Damaged(Boss.BossHealth);
+        Step(true);
+      }
+      Boss.OnWaveChange -= onChange;
+    }
+
+    /// <summary>Brings on the boss of the stage, immune ship, and clears its waves until the given one is on.</summary>
+    private static Enemy ReachWave(int stage, Difficulty difficulty, int wave)
+    {
+      StartStage(stage, difficulty);
+      Enemy target = ReachBoss(stage);
+      for (int i = 1; i < wave; i++) ClearWave(target);
+      return target;
+    }
+
     [Theory]
     [InlineData(1)]
     [InlineData(2)]
@@ -110,6 +133,22 @@ namespace Game.Tests
         Assert.Equal("ResultScene", Engine.LevelName);
       }
       Assert.DoesNotContain("Exception:", Output);
+    }
+
+    /// <summary>
+    /// Khaula's vortex (stage 8, wave 3) bursts where the ship stood; the burst grows to 500 across, so a ship
+    /// 400 away is out of its reach.
+    /// </summary>
+    [Fact]
+    public void KhaulasVortexExplosionReachesOnlyItsOwnSize()
+    {
+      ReachWave(8, Difficulty.Hard, 3);
+      Assert.True(RunUntil(30, () => GameObject.Find("Boss42VortexExplosion31(Clone)") != null));
+      Player.Position += new Vector2(400f, 0f);
+      int hits = 0;
+      Player.OnHit += delegate { hits++; };
+      for (int i = 0; i < 30; i++) Step(false);
+      Assert.Equal(0, hits);
     }
   }
 }

@@ -59,17 +59,18 @@ public class EnemyBullet : MonoBehaviour
             EnemyBullet bul = ActiveBullets[i];
             
             if (bul == null || bul.Sprite.CachedGameObject == null || !bul.Sprite.CachedGameObject.activeInHierarchy)
+            {
+                ActiveBullets.RemoveAt(i);
                 continue;
+            }
             
             // With clearDestructable false, only bullets marked destructable are removed; the rest
-            // stay active but leave the list.
+            // stay active and in the list, for the next clear.
             if (clearDestructable)
                 bul.Unspawn();
             else if(bul.m_destructable)
                 bul.Unspawn();
         }
-        
-        ActiveBullets.Clear();
     }
     
     protected AFCollider _colliderz;

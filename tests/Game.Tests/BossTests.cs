@@ -150,5 +150,23 @@ namespace Game.Tests
       for (int i = 0; i < 30; i++) Step(false);
       Assert.Equal(0, hits);
     }
+
+    /// <summary>
+    /// A hit the ship survives clears only destructible bullets; Boss61's circling lasers (stage 11, wave 3)
+    /// stay, and the wave clear after it takes them too.
+    /// </summary>
+    [Fact]
+    public void TheWaveClearTakesTheLasersThatOutlivedAHit()
+    {
+      Enemy target = ReachWave(11, Difficulty.Hard, 3);
+      Assert.True(RunUntil(10, () => GameObject.Find("Boss61Bullet31") != null));
+      int hits = 0;
+      Player.OnHit += delegate { hits++; };
+      Player.Immune = false;
+      Assert.True(RunUntil(20, () => hits > 0));
+      Assert.NotNull(GameObject.Find("Boss61Bullet31"));
+      ClearWave(target);
+      Assert.Null(GameObject.Find("Boss61Bullet31"));
+    }
   }
 }

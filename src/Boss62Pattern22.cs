@@ -90,15 +90,16 @@ public class Boss62Pattern22 : BossWavePattern
     protected override void OnStartArrivalOnce()
     {
         // Lasers left over from an earlier run are cleared when the boss arrives.
-        for(int i = 0; i < _lasers.Length; i++)
-        {
-            _lasers[i].Unspawn();
-        }
+        ClearLasers();
         Boss.OnWaveChange += ClearLasers;
     }
 
     private void ClearLasers()
     {
+        for(int i = 0; i < _lasers.Length; i++)
+        {
+            _lasers[i].Unspawn();
+        }
         Boss.OnWaveChange -= ClearLasers;
     }
 

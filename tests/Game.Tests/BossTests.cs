@@ -168,5 +168,16 @@ namespace Game.Tests
       ClearWave(target);
       Assert.Null(GameObject.Find("Boss61Bullet31"));
     }
+
+    /// <summary>Boss62's pattern-22 lasers (stage 12, wave 2) go with the wave: none is left 1.5 s into wave 3.</summary>
+    [Fact]
+    public void Boss62Pattern22LasersGoWithTheirWave()
+    {
+      Enemy target = ReachWave(12, Difficulty.Normal, 2);
+      Assert.True(RunUntil(30, () => GameObject.Find("BossBasicLaser(Clone)") != null));
+      ClearWave(target);
+      RunUntil(1.5f, () => false);
+      Assert.Null(GameObject.Find("BossBasicLaser(Clone)"));
+    }
   }
 }

@@ -149,11 +149,7 @@ public class PediaSceneController : SceneController
         for(int i =0; i < CurrentImages.Count; i++) {
             SceneUtils.FadeSpriteRenderer(CurrentImages[i], 1f, TRANSITION_TIME, EaseType.EaseInQuint);
         }
-        for(int i = 0; i < CurrentTexts.Count; i++) {
-            Color color = CurrentTexts[i].color;
-            color.a = 1;
-            HOTween.To(CurrentTexts[i], TRANSITION_TIME, new TweenParms().Prop("color", color).Ease(EaseType.EaseInQuint));
-        }
+        FadeTexts(1f, TRANSITION_TIME, EaseType.EaseInQuint);
 
         // Buttons stay disabled until the fade-in finishes, so no click can start a new transition
         // mid-fade.
@@ -215,11 +211,7 @@ public class PediaSceneController : SceneController
             SceneUtils.FadeSpriteRenderer(CurrentImages[i], 0f, TRANSITION_TIME, EaseType.EaseOutQuint);
         }
 
-        for(int i = 0; i < CurrentTexts.Count; i++) {
-            Color color = CurrentTexts[i].color;
-            color.a = 0;
-            HOTween.To(CurrentTexts[i], TRANSITION_TIME, new TweenParms().Prop("color", color).Ease(EaseType.EaseOutQuint));
-        }
+        FadeTexts(0f, TRANSITION_TIME, EaseType.EaseOutQuint);
 
         // Page objects are destroyed only after the fade-out has finished, so they do not
         // disappear while still visible.
@@ -279,11 +271,7 @@ public class PediaSceneController : SceneController
         for(int i = 0; i < CurrentImages.Count; i++) {
             SceneUtils.FadeSpriteRenderer(CurrentImages[i], 0f, 0.15f, EaseType.Linear);
         }
-        for(int i = 0; i < CurrentTexts.Count; i++) {
-            Color color = CurrentTexts[i].color;
-            color.a = 0;
-            HOTween.To(CurrentTexts[i], 0.15f, new TweenParms().Prop("color", color).Ease(EaseType.Linear));
-        }
+        FadeTexts(0f, 0.15f, EaseType.Linear);
 
         // Reuses the variable for a second, independent sequence: a 0.15 s fade-out, then a
         // reload, then a 0.1 s pause and a 0.15 s fade-in.
@@ -339,11 +327,7 @@ public class PediaSceneController : SceneController
         for(int i = 0; i < CurrentImages.Count; i++) {
             SceneUtils.FadeSpriteRenderer(CurrentImages[i], 0f, 0.15f, EaseType.Linear);
         }
-        for(int i = 0; i < CurrentTexts.Count; i++) {
-            Color color = CurrentTexts[i].color;
-            color.a = 0;
-            HOTween.To(CurrentTexts[i], 0.15f, new TweenParms().Prop("color", color).Ease(EaseType.Linear));
-        }
+        FadeTexts(0f, 0.15f, EaseType.Linear);
 
         Sequence sequence = new Sequence();
         sequence.AppendInterval(0.15f);
@@ -357,16 +341,22 @@ public class PediaSceneController : SceneController
         sequence.Play();
     }
 
+    /// <summary>Fades the current page's texts to the alpha.</summary>
+    void FadeTexts(float alpha, float duration, EaseType ease)
+    {
+        for(int i = 0; i < CurrentTexts.Count; i++) {
+            Color color = CurrentTexts[i].color;
+            color.a = alpha;
+            HOTween.To(CurrentTexts[i], duration, new TweenParms().Prop("color", color).Ease(ease));
+        }
+    }
+
     void ShowPage()
     {
         for(int i = 0; i < CurrentImages.Count; i++) {
             SceneUtils.FadeSpriteRenderer(CurrentImages[i], 1f, 0.15f, EaseType.Linear);
         }
-        for(int i = 0; i < CurrentTexts.Count; i++) {
-            Color color = CurrentTexts[i].color;
-            color.a = 1;
-            HOTween.To(CurrentTexts[i], 0.15f, new TweenParms().Prop("color", color).Ease(EaseType.Linear));
-        }
+        FadeTexts(1f, 0.15f, EaseType.Linear);
 
         Sequence sequence = new Sequence();
         sequence.AppendInterval(0.15f);

@@ -81,7 +81,9 @@ public class Boss11Bullet31 : EnemyBullet {
                 for(int i = _bullets.Count - 1; i >= 0; i--) {
                     EnemyBullet bullet = _bullets[i];
 
-                    if(!bullet.Vortexed) {
+                    if(!bullet.gameObject.activeInHierarchy) {
+                        _bullets[i] = null;
+                    } else if(!bullet.Vortexed) {
                         bullet.Direction = Vector2.zero;
                         bullet.Speed = 0f;
                     }
@@ -117,7 +119,11 @@ public class Boss11Bullet31 : EnemyBullet {
             _angle = 0;
 
             for(int i = _bullets.Count - 1; i >= 0; i--) {
-                if(!_bullets[i].Vortexed) {
+                if(_bullets[i] != null && !_bullets[i].gameObject.activeInHierarchy) {
+                    _bullets[i] = null;
+                }
+
+                if(_bullets[i] != null && !_bullets[i].Vortexed) {
                     // This is integer division before the offset is added: 10 bullets land 36
                     // degrees apart, and a count that does not divide 360 evenly leaves uneven
                     // gaps.

@@ -96,6 +96,7 @@ public class Boss22Pattern21 : BossWavePattern
 
         _circleCount = 0;
         _circleSpawned = false;
+        _bullets = new Boss22Bullet21[BOMB_COUNT];
     }
 
     protected override void UpdatePattern(float deltaTime)

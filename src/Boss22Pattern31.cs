@@ -87,7 +87,7 @@ public class Boss22Pattern31 : BossWavePattern
              SucksBullets();
              Reset();
          });
-        _shootTimer.Start();
+        _delayTimer.Start();
     }
 
     protected override void OnStartArrivalOnce()

@@ -169,6 +169,19 @@ namespace Game.Tests
       Assert.Null(GameObject.Find("Boss61Bullet31"));
     }
 
+    /// <summary>Boss22's spiral (stage 4, wave 3) pulls its ring back once it passes 600 and starts the next.</summary>
+    [Fact]
+    public void Boss22PullsEachSpiralBackBeforeTheNext()
+    {
+      ReachWave(4, Difficulty.Hard, 3);
+      Assert.True(RunUntil(20, () =>
+      {
+        GameObject bullet = GameObject.Find("Boss22Bullet31");
+        return bullet != null && bullet.GetComponent<Boss22Bullet31>().Sucked;
+      }));
+      Assert.DoesNotContain("Exception:", Output);
+    }
+
     /// <summary>Boss62's pattern-22 lasers (stage 12, wave 2) go with the wave: none is left 1.5 s into wave 3.</summary>
     [Fact]
     public void Boss62Pattern22LasersGoWithTheirWave()

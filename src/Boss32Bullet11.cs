@@ -129,6 +129,10 @@ public class Boss32Bullet11 : EnemyBullet
             {
                 _aimTimer.Update(deltaTime);
             }
+            else
+            {
+                Unspawn();
+            }
 
             return;
         }

@@ -155,7 +155,7 @@ public class Boss32Pattern32 : BossWavePattern32
 
     protected override void UpdatePattern(float deltaTime)
     {
-        if(!_attacking[1])
+        if(!_attacking[1] && _moveCount < MOVE_COUNT)
         {
             _secondOffsetTimer.Update(deltaTime * TimeManager.GlobalSpeedMultiplier);
         }

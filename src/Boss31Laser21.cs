@@ -70,7 +70,7 @@ public class Boss31Laser21 : BossBasicLaser
 	{
         if (_easePercentage < 1)
         {
-            _easePercentage += deltaTime / _deactivateDuration * TimeManager.GlobalSpeedMultiplier;
+            _easePercentage += deltaTime / _deactivateDuration;
             float easePercentage = Easing.EaseOut(_easePercentage, EasingType.Sine);
             float newWidth = MathHelper.Lerp(this._currentLaserWidth, 1, easePercentage);
             this.LaserSize = new Vector2(LaserSize.x, newWidth);
@@ -110,7 +110,7 @@ public class Boss31Laser21 : BossBasicLaser
     {
         if (_easePercentage < 1)
         {
-            _easePercentage += deltaTime / _deactivateDuration * TimeManager.GlobalSpeedMultiplier;
+            _easePercentage += deltaTime / _deactivateDuration;
             float easePercentage = Easing.EaseOut(_easePercentage, EasingType.Sine);
             float newRadii = MathHelper.Lerp(this._currentOrbWidth, 0.02f, easePercentage);
             LaserOrb.Scale = new Vector2(newRadii, newRadii);

@@ -84,7 +84,7 @@ public class Boss41Laser31 : BossBasicLaser
     {
         if (_easePercentage < 1.0f)
         {
-            _easePercentage += deltaTime / _deactivateDuration * TimeManager.GlobalSpeedMultiplier;
+            _easePercentage += deltaTime / _deactivateDuration;
 
             float percentageY = Easing.EaseOut(_easePercentage, EasingType.Sine);
             float y = MathHelper.Lerp(_currentLaserWidth, 1.0f, percentageY);
@@ -105,10 +105,10 @@ public class Boss41Laser31 : BossBasicLaser
     {
         // The chain timer keeps running during the orb fade, so lasers still spawn while this one
         // fades.
-        _laserTimer.Update(deltaTime * TimeManager.GlobalSpeedMultiplier);
+        _laserTimer.Update(deltaTime);
         if (_easePercentage < 1.0f)
         {
-            _easePercentage += deltaTime / _deactivateDuration * TimeManager.GlobalSpeedMultiplier;
+            _easePercentage += deltaTime / _deactivateDuration;
 
             float percentageX = Easing.EaseOut(_easePercentage, EasingType.Sine);
             float x = MathHelper.Lerp(_currentOrbWidth, 0.02f, percentageX);

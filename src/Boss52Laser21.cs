@@ -55,7 +55,7 @@ public class Boss52Laser21 : BossBasicLaser
         if (_easePercentage < 1)
         {
             // The ease goes from 0 to 1 over _deactivateDuration in game-time seconds.
-            _easePercentage += deltaTime / _deactivateDuration * TimeManager.GlobalSpeedMultiplier;
+            _easePercentage += deltaTime / _deactivateDuration;
             float easePercentage = Easing.EaseOut(_easePercentage, EasingType.Sine);
             float singleLaserY = MathHelper.Lerp(_currentLaserWidth, 1.0f, easePercentage);
             LaserSize = new Vector2(LaserSize.x, singleLaserY);
@@ -77,7 +77,7 @@ public class Boss52Laser21 : BossBasicLaser
     {
         if (_easePercentage < 1)
         {
-            _easePercentage += deltaTime / _deactivateDuration * TimeManager.GlobalSpeedMultiplier;
+            _easePercentage += deltaTime / _deactivateDuration;
             float easePercentage = Easing.EaseOut(_easePercentage, EasingType.Sine);
             float singleScaleOrb = MathHelper.Lerp(_currentOrbWidth, 0.02f, easePercentage);
             LaserOrb.Scale = new Vector2(singleScaleOrb, singleScaleOrb);

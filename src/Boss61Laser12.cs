@@ -76,8 +76,7 @@ public class Boss61Laser12 : BossBasicLaser
 	{
 		if (_easePercentage < 1.0f)
 		{
-			// Multiplies by GlobalSpeedMultiplier; the caller's deltaTime may already be scaled.
-			_easePercentage += (deltaTime / _deactivateDuration) * TimeManager.GlobalSpeedMultiplier;
+			_easePercentage += deltaTime / _deactivateDuration;
 
 			float percentage = Easing.EaseOut(_easePercentage, EasingType.Sine);
 
@@ -100,7 +99,7 @@ public class Boss61Laser12 : BossBasicLaser
 	{
 		if (_easePercentage < 1.0f)
 		{
-			_easePercentage += (deltaTime / _deactivateDuration) * TimeManager.GlobalSpeedMultiplier;
+			_easePercentage += deltaTime / _deactivateDuration;
 
 			float percentage = Easing.EaseOut(_easePercentage, EasingType.Sine);
 

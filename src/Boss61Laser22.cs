@@ -73,8 +73,7 @@ public class Boss61Laser22 : BossBasicLaser
 	{
 		if (_easePercentage < 1.0f)
 		{
-			// Multiplies by GlobalSpeedMultiplier; the caller's deltaTime may already be scaled.
-			_easePercentage += (deltaTime / _deactivateDuration) * TimeManager.GlobalSpeedMultiplier;
+			_easePercentage += deltaTime / _deactivateDuration;
 
 			float percentage = Easing.EaseOut(_easePercentage, EasingType.Sine);
 
@@ -97,7 +96,7 @@ public class Boss61Laser22 : BossBasicLaser
 	{
 		if (_easePercentage < 1.0f)
 		{
-			_easePercentage += (deltaTime / _deactivateDuration) * TimeManager.GlobalSpeedMultiplier;
+			_easePercentage += deltaTime / _deactivateDuration;
 
 			float percentage = Easing.EaseOut(_easePercentage, EasingType.Sine);
 

@@ -124,8 +124,7 @@ public class BossBasicLaser : MonoBehaviour {
         
         protected virtual void Update()
         {
-            // The global speed is applied here and again inside each state, so the states run at
-            // the square of that multiplier.
+            // The global speed is applied here once, so each state receives already scaled time.
             float deltaTime = Time.deltaTime * TimeManager.GlobalSpeedMultiplier;
             
             if (_laserState != null)
@@ -262,7 +261,7 @@ public class BossBasicLaser : MonoBehaviour {
         {
             if (_easePercentage < 1)
             {
-                _easePercentage += deltaTime / _activateDuration * TimeManager.GlobalSpeedMultiplier;
+                _easePercentage += deltaTime / _activateDuration;
                 
                 float easedAlpha = Easing.EaseOut(_easePercentage, EasingType.Sine);
                 
@@ -300,7 +299,7 @@ public class BossBasicLaser : MonoBehaviour {
             {
                 if (_easePercentage < 1)
                 {
-                    _easePercentage += deltaTime / _activateDuration * TimeManager.GlobalSpeedMultiplier;
+                    _easePercentage += deltaTime / _activateDuration;
                     
                     float easedAlpha = Easing.EaseOut(_easePercentage, EasingType.Sine);
                     float currentLaserWidth = MathHelper.Lerp(15, 80, easedAlpha);
@@ -332,14 +331,14 @@ public class BossBasicLaser : MonoBehaviour {
         protected virtual void ActiveLaser(float deltaTime)
         {
             if (_activeTimer != null)
-                _activeTimer.Update(deltaTime * TimeManager.GlobalSpeedMultiplier);
+                _activeTimer.Update(deltaTime);
         }
         
         protected virtual void DeactivateLaser(float deltaTime)
         {
             if (_easePercentage < 1)
             {
-                _easePercentage += deltaTime / _deactivateDuration * TimeManager.GlobalSpeedMultiplier;
+                _easePercentage += deltaTime / _deactivateDuration;
                 
                 float easedAlpha = Easing.EaseOut(_easePercentage, EasingType.Sine);
                 // Shrinks from whatever width was reached, so a beam cut short mid-growth still
@@ -363,7 +362,7 @@ public class BossBasicLaser : MonoBehaviour {
         {
             if (_easePercentage < 1)
             {
-                _easePercentage += deltaTime / _deactivateDuration * TimeManager.GlobalSpeedMultiplier;
+                _easePercentage += deltaTime / _deactivateDuration;
                 
                 float easedAlpha = Easing.EaseOut(_easePercentage, EasingType.Sine);
                 

@@ -263,6 +263,7 @@ public class LaserBulletContainer: MonoBehaviour
     protected virtual void OnDestroyObject()
     {
         _infiniteLife = false;
+        _laserLife = 5f;
         _infiniteRotate = false;
         m_boxCollider.enabled = false;
     }

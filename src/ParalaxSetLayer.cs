@@ -46,8 +46,8 @@ public class ParalaxSetLayer : MonoBehaviour
         // child named "Front" makes the other child the back.
         Transform layer1 = this.transform.GetChild(0);
         Transform layer2 = this.transform.GetChild(1);
-        FrontLayer = layer1.name == "Back" ? layer2 : layer1;
-        BackLayer = layer2.name == "Front" ? layer1 : layer2;
+        FrontLayer = (layer1.name == "Back" || layer2.name == "Front") ? layer2 : layer1;
+        BackLayer = FrontLayer == layer1 ? layer2 : layer1;
         
         
         FrontWidth = CalculateWidth(FrontLayer);

@@ -19,7 +19,7 @@ public class PlayerAnimation : MonoBehaviour
 		IdleLoop
 	}
 	
-	private AnimationStates m_playerAnimationStates;
+	private AnimationStates m_playerAnimationStates = AnimationStates.Idle;
 	
 	// Right, Idle, Left - frame list
 	private int[] RIGHT_LOOP_FRAMES = {0, 11, 12, 13};

@@ -174,7 +174,7 @@ public class RGSoundManager : MonoBehaviour {
 	}
 	
 	private void OnDestroy() {
-		m_instance = null;
+		if (m_instance == this) m_instance = null;
 	}
 	
 	// ----------------------------------------
@@ -351,6 +351,7 @@ public class RGSoundManager : MonoBehaviour {
 	}
 	
 	private static void _onCrossFadeFinish() {
+		if (!Instance.m_isCrossFading) return;
 		Instance.m_isCrossFading = false;
 		Instance.m_BGM.Stop(true);
 		// The new track is promoted to the current one, and the slot is emptied for the next

@@ -98,7 +98,7 @@ public class SaveDataManager
 				temp++;
 		}
 
-		return Instance.m_generalData.WeaponStatus.Count / (float)temp;
+		return temp / (float)Instance.m_generalData.WeaponStatus.Count;
 	}
 
 	public float GetRakyanUnlockedPercentage ()
@@ -109,7 +109,7 @@ public class SaveDataManager
 				temp++;
 		}
 
-		return Instance.m_generalData.RakyanStatus.Count / (float)temp;
+		return temp / (float)Instance.m_generalData.RakyanStatus.Count;
 	}
 
 	public float GetPedianlockedPercentage ()
@@ -120,7 +120,7 @@ public class SaveDataManager
 				temp++;
 		}
 
-		return Instance.m_generalData.PediaStatus.Count / (float)temp;
+		return temp / (float)Instance.m_generalData.PediaStatus.Count;
 	}
 
 	public static void SaveHighscoreData ()

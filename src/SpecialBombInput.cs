@@ -30,7 +30,7 @@ public class SpecialBombInput : MonoBehaviour
 	private Vector2[] _currentPositions = new Vector2[5];
 	
 	private int _releasedFinger;
-	private float _releasedFingerWaitTimeRemaining;
+	private float _releasedFingerWaitTimeRemaining = SPECIAL_BOMB_WAIT_THRESHOLD;
 	private int _fingerCountOffset;
 
 	private bool _showFingerGuide;

@@ -43,6 +43,11 @@ public class SpecialMeleeInput : MonoBehaviour
 			// If special is animating or is active or is bar zero, do not use
 			if(!GameManager.IsAllowedToUseSpecial)
 			{
+				if(t.fingerId == _fingerId && (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled))
+				{
+					_fingerId = -1;
+					_nalaClicked = false;
+				}
 				continue;
 			}
 
@@ -70,11 +75,11 @@ public class SpecialMeleeInput : MonoBehaviour
 				}	
 			}	
 
-			if(t.phase == TouchPhase.Ended)
+			if(t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
 			{	
 				if( t.fingerId == _fingerId)
 				{
-					if(_nalaClicked)
+					if(_nalaClicked && t.phase == TouchPhase.Ended)
 					{
 						RGSoundManager.PlaySFXOneShot("SpecialsAttack/SpecialTouchEnd2");
 						// Release the finger slot before activating so a new touch can claim it on
@@ -83,6 +88,8 @@ public class SpecialMeleeInput : MonoBehaviour
 						_nalaClicked = false;
 						SpecialMelee.Activate();
 					}
+					_fingerId = -1;
+					_nalaClicked = false;
 				}
 			}
 		}

@@ -111,11 +111,13 @@ public class SprayPortal : MonoBehaviour
 
     void Deactivating(float deltaTime)
     {
-        // Once closed the portal is returned to the pool and also destroyed.
+        // Once closed the portal is reset to its opening state and returned to the pool.
         if (m_sprite.Sprite.spriteId <= 0)
         {
+            _animationFrameTimeRemaining = 0;
+            _activeTimeRemaining = _activeDuration;
+            _sprayPortalState = new StateMachine(Activating);
             RGPoolManager.Unspawn(m_pooler);
-            GameObject.Destroy(_go);
         }
         else
         {

@@ -106,12 +106,12 @@ public class UnitySpriteController : MonoBehaviour {
 	{
 		get
 		{
-			// Size uses the texture's pixel width and height, while Pivot uses the sprite rect.
-			return new Vector2(Scale.x * m_sprite.sprite.texture.width, Scale.y * m_sprite.sprite.texture.height);
+			// Size uses the sprite rect's pixel width and height, as Pivot does.
+			return new Vector2(Scale.x * m_sprite.sprite.rect.width, Scale.y * m_sprite.sprite.rect.height);
 		}
 		set
 		{	
-			Scale = new Vector2(value.x / m_sprite.sprite.texture.width, value.y / m_sprite.sprite.texture.height);
+			Scale = new Vector2(value.x / m_sprite.sprite.rect.width, value.y / m_sprite.sprite.rect.height);
 		}
 	}
 

@@ -112,8 +112,8 @@ public class VisualNovel : MonoBehaviour
         else
         {
             // After the last event's timer expires the player destroys itself without waiting for
-            // a tap.
-            if (!IsNextEventExists())
+            // a tap, unless that event writes a line, which then stays until a tap.
+            if (!IsNextEventExists() && !Events[m_eventIndex].WriteAfterEvents)
             {
                 Destroy();
             }
@@ -129,6 +129,14 @@ public class VisualNovel : MonoBehaviour
                         if (IsNextEventExists())
                         {
                             NextEvent();
+                        }
+                        else if (m_isGoingToWrite || Dialogues.IsTyping)
+                        {
+                            NextEvent();
+                        }
+                        else
+                        {
+                            Destroy();
                         }
                     }
                 }

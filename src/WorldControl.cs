@@ -295,11 +295,11 @@ public class WorldControl : MonoBehaviour {
 						}
 						if (event_.Type == WorldControlEvent.WorldEventType.ChangeSpeed) {
 							//This logic is brutally copied from WorldControlEvent logic cascade.
-							float previousSpeed = _instance.Events[start + i - 1].WorldSpeed;
+							float previousSpeed = (start + i > 0) ? _instance.Events[start + i - 1].WorldSpeed : _instance.SpeedModifier;
 							//This is flat out slope:
 							float k = (event_.WorldSpeed - previousSpeed) / event_.EventTime;
 							//Integrate the slope:
-							width += previousSpeed * event_.EventTime + (k * event_.EventTime * event_.EventTime) / 2f;
+							width += (previousSpeed * event_.EventTime + (k * event_.EventTime * event_.EventTime) / 2f) * speed;
 							continue;
 						}
 					}

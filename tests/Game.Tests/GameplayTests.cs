@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests
 {
   /// <summary>
-  /// The gameplay scene, player side (issue 8, jobs 1, 2, 3, 6, 7, 8, 9): a stage starts, the ship
+  /// The gameplay scene, player side: a stage starts, the ship
   /// moves and fires, companions, the barrier and the five specials, pause, continue/store/game over,
   /// boss time.
   /// </summary>
@@ -74,7 +74,7 @@ namespace Game.Tests
 
     private static int LiveBarsShown() { return HUDManager.Instance.LiveBars.Count(b => b.enabled); }
 
-    // ---- job 1 ----------------------------------------------------------------------------------
+    // ---- a stage starts -------------------------------------------------------------------------
 
     [Fact]
     public void AStageStartsForEachStageAndDifficulty()
@@ -106,7 +106,7 @@ namespace Game.Tests
       }
     }
 
-    // ---- job 2 ----------------------------------------------------------------------------------
+    // ---- moving ---------------------------------------------------------------------------------
 
     [Fact]
     public void DraggingMovesTheShipByTheDragTimesSensitivityInsideThePlayField()
@@ -148,7 +148,7 @@ namespace Game.Tests
       Assert.Equal(new Vector2(150, 320), global::Player.Position);
     }
 
-    // ---- job 3 ----------------------------------------------------------------------------------
+    // ---- firing ---------------------------------------------------------------------------------
 
     [Fact]
     public void TheShipFiresByItsSpellAndEachCompanionItsOwnWay()
@@ -179,7 +179,7 @@ namespace Game.Tests
       Assert.True(RunUntil(5, () => Shown("ArunaBullet").Count > 0), "the drones fire");
     }
 
-    // ---- job 6 ----------------------------------------------------------------------------------
+    // ---- barrier and specials -------------------------------------------------------------------
 
     /// <summary>Stage 1 on Normal: the barrier opens after the entry, then the weapon's gesture if asked; the score 12 s later.</summary>
     private static int ScoreAfterBarrier(WeaponType weapon, bool gesture, out bool ended)
@@ -356,7 +356,7 @@ namespace Game.Tests
       Assert.True(RunUntil(0.2f, () => !GameManager.IsSpecialActive));
     }
 
-    // ---- job 7 ----------------------------------------------------------------------------------
+    // ---- hits -----------------------------------------------------------------------------------
 
     [Fact]
     public void TheHitBombScratchesOnlyWithinItsSlashingArea()
@@ -422,7 +422,7 @@ namespace Game.Tests
       Assert.Equal(score, SaveDataManager.GeneralData.CurrentScore);
     }
 
-    // ---- job 8 ----------------------------------------------------------------------------------
+    // ---- pause, continue, store and game over ---------------------------------------------------
 
     [Fact]
     public void LosingTheLastLifeOffersAContinueThenTheStoreThenTheGameOverScreen()
@@ -476,7 +476,7 @@ namespace Game.Tests
       Assert.Equal("StageSelectScene", SceneManager.CurrentScene);
     }
 
-    // ---- job 9 ----------------------------------------------------------------------------------
+    // ---- boss time ------------------------------------------------------------------------------
 
     [Fact]
     public void AtBossTimeTheShipTakesItsPlaceTheDialogueRunsAndTheBossIsAskedFor()

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-  /// <summary>Enemies, waves, enemy bullets and pickups of the gameplay scene (issue 8, jobs 4 and 5).</summary>
+  /// <summary>Enemies, waves, enemy bullets and pickups of the gameplay scene.</summary>
   public class WaveTests : GameTest
   {
     private static readonly string[] Stages = { "1-1", "1-2", "2-1", "2-2", "3-1", "3-2", "4-1", "4-2", "5-1", "5-2" };

@@ -127,7 +127,7 @@ public class Boss22Pattern31 : BossWavePattern
         _delaying = false;
         _cw = !_cw;
         // Integer Random.Range, so the start angle is a whole degree from 0 to 359.
-        _angle = Random.Range(0, (int)360);
+        _angle = Random.Range(0, 360);
         _radius = 75;
         _moveDuration = 0.75f;
         _frameIndex++;

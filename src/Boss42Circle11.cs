@@ -126,7 +126,7 @@ public class Boss42Circle11 : MonoBehaviour
                 // to 22. The random base angle rotates the whole ring.
                 rotation = (float)(i * 360 / BULLET_COUNT) + num;
                 rhs = new UnityEngine.Vector2(UnityEngine.Mathf.Cos(rotation * 0.017453292f), UnityEngine.Mathf.Sin(rotation * 0.017453292f));
-                EnemyBullet.Spawn("BossBulletBasic", 47, rhs, rotation, m_sprite.Position, (float)BULLET_SPEED);
+                EnemyBullet.Spawn("BossBulletBasic", 47, rhs, rotation, m_sprite.Position, BULLET_SPEED);
             }
             _go.SetActive(false);
         }

@@ -61,7 +61,7 @@ public class Boss42Spawn : BossMinion
         // 99 s is a placeholder; TimeToShoot is expected to set the real delay.
         _shootTimer = new Timer(99f, delegate ()
         {
-            EnemyBullet.Spawn("BossBulletBasic", 46, 225f, _sprite.Position, (float)UnityEngine.Random.Range(200, 300));
+            EnemyBullet.Spawn("BossBulletBasic", 46, 225f, _sprite.Position, UnityEngine.Random.Range(200, 300));
             // Once set, _shoot stops the timer for good, so each minion fires once per pooled
             // life. OnCreateObject clears the flag on reuse.
             _shoot = true;

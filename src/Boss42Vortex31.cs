@@ -232,7 +232,7 @@ public class Boss42Vortex31 : MonoBehaviour
                 // Each burst bullet gets a random angle (Range on ints gives 0 to 359) and a
                 // random speed between MIN_SPEED and MAX_SPEED. This makes a scattered burst, not
                 // a ring.
-                EnemyBullet.Spawn("BossBulletBasic", UnityEngine.Random.Range(45, 50), (float)UnityEngine.Random.Range(0, 360), Position, UnityEngine.Random.Range(MIN_SPEED, MAX_SPEED));
+                EnemyBullet.Spawn("BossBulletBasic", UnityEngine.Random.Range(45, 50), UnityEngine.Random.Range(0, 360), Position, UnityEngine.Random.Range(MIN_SPEED, MAX_SPEED));
             }
             _explo.Spawn(Position);
             _onVortex = false;

@@ -756,7 +756,7 @@ public class Boss51Pattern31 : BossWavePattern
         _shootTimer = new Timer(SHOOT_INTERVAL, delegate
         {
             // Range(0, 360) with integers gives an offset from 0 to 359.
-            float angleOfSet = (float) UnityEngine.Random.Range(0, 360);
+            float angleOfSet = UnityEngine.Random.Range(0, 360);
             float speed = UnityEngine.Random.Range(5, 10);
             int type = UnityEngine.Random.Range(0, 5);
            
@@ -776,7 +776,7 @@ public class Boss51Pattern31 : BossWavePattern
 
         _circleShootTimer = new Timer(SHOOT_INTERVAL, delegate
         {
-            _angleOffset = (float)UnityEngine.Random.Range(0, 360);
+            _angleOffset = UnityEngine.Random.Range(0, 360);
             int type = UnityEngine.Random.Range(0, 5);
             for (int j = 0; j < BULLET_COUNT; ++j)
             {

@@ -137,7 +137,7 @@ public class Boss52Bullet12 : EnemyBullet
             }
             else
             {
-                int startAngle = (int)Random.Range(0, 360);
+                int startAngle = Random.Range(0, 360);
                 float angle = 0;
                 for (int i = 0; i < BULLET_COUNT; ++i)
                 {

@@ -109,7 +109,7 @@ public class RawajaClaw : MonoBehaviour
         float deltaTime = Time.deltaTime;
         if (m_onMove)
         {
-            m_easePercentage += deltaTime / (float) MOVE_DURATION;
+            m_easePercentage += deltaTime / MOVE_DURATION;
 
             float easedAlpha = Easing.EaseOut(m_easePercentage, EasingType.Sine);
             float currentOrbitAngle = MathHelper.Lerp (m_currentOrbitAngle, m_targetOrbitAngle, easedAlpha);

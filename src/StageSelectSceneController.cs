@@ -50,7 +50,7 @@ public class StageSelectSceneController : SceneController {
         if(SaveDataManager.DEMO_MODE == true)
             m_unlockedMap = 5;
         else
-            m_unlockedMap = Mathf.Min((int)Mathf.CeilToInt((float)SaveDataManager.GeneralData.CurrentStage / 2.0f), 5);
+            m_unlockedMap = Mathf.Min(Mathf.CeilToInt(SaveDataManager.GeneralData.CurrentStage / 2.0f), 5);
         Background.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
 
         StartBackground.color = new Color(1.0f, 1.0f, 1.0f, 0.0f);

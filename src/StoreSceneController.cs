@@ -118,66 +118,66 @@ public class StoreSceneController : SceneController
 		IAPUnlimitedText.color = AlphaZero;
 		for (int k = 0; k < Buttons.Length; k++)
 		{
-			SceneUtils.FadeSpriteRenderer((SpriteRenderer)Buttons[k].SpriteController.CachedSprite, 1f, 0.75f, EaseType.EaseInQuint);
+			SceneUtils.FadeSpriteRenderer((SpriteRenderer)Buttons[k].SpriteController.CachedSprite, 1f, TRANSITION_TIME, EaseType.EaseInQuint);
 		}
 		for (int l = 0; l < Ornaments.Length; l++)
 		{
-			SceneUtils.FadeSpriteRenderer(Ornaments[l], 1f, 0.75f, EaseType.EaseInQuint);
+			SceneUtils.FadeSpriteRenderer(Ornaments[l], 1f, TRANSITION_TIME, EaseType.EaseInQuint);
 		}
-		SceneUtils.FadeSpriteRenderer((SpriteRenderer)MainCircle.SpriteController.CachedSprite, 1f, 0.75f, EaseType.EaseInQuint);
+		SceneUtils.FadeSpriteRenderer((SpriteRenderer)MainCircle.SpriteController.CachedSprite, 1f, TRANSITION_TIME, EaseType.EaseInQuint);
 		if (SaveDataManager.PurchaseData.INheritageFBLiked)
 		{
-			SceneUtils.FadeSpriteRenderer((SpriteRenderer)INheritageFBLike.SpriteController.CachedSprite, 0.3f, 0.75f, EaseType.EaseInQuint);
-			HOTween.To(INheritageFBLikeText, 0.75f, new TweenParms().Prop("color", AlphaFade).Ease(EaseType.EaseInQuint));
+			SceneUtils.FadeSpriteRenderer((SpriteRenderer)INheritageFBLike.SpriteController.CachedSprite, 0.3f, TRANSITION_TIME, EaseType.EaseInQuint);
+			HOTween.To(INheritageFBLikeText, TRANSITION_TIME, new TweenParms().Prop("color", AlphaFade).Ease(EaseType.EaseInQuint));
 		}
 		else
 		{
-			SceneUtils.FadeSpriteRenderer((SpriteRenderer)INheritageFBLike.SpriteController.CachedSprite, 1f, 0.75f, EaseType.EaseInQuint);
-			HOTween.To(INheritageFBLikeText, 0.75f, new TweenParms().Prop("color", AlphaOne).Ease(EaseType.EaseInQuint));
+			SceneUtils.FadeSpriteRenderer((SpriteRenderer)INheritageFBLike.SpriteController.CachedSprite, 1f, TRANSITION_TIME, EaseType.EaseInQuint);
+			HOTween.To(INheritageFBLikeText, TRANSITION_TIME, new TweenParms().Prop("color", AlphaOne).Ease(EaseType.EaseInQuint));
 		}
 		if (SaveDataManager.PurchaseData.TinkerFBLiked)
 		{
-			SceneUtils.FadeSpriteRenderer((SpriteRenderer)TinkerFBLike.SpriteController.CachedSprite, 0.3f, 0.75f, EaseType.EaseInQuint);
-			HOTween.To(TinkerFBLikeText, 0.75f, new TweenParms().Prop("color", AlphaFade).Ease(EaseType.EaseInQuint));
+			SceneUtils.FadeSpriteRenderer((SpriteRenderer)TinkerFBLike.SpriteController.CachedSprite, 0.3f, TRANSITION_TIME, EaseType.EaseInQuint);
+			HOTween.To(TinkerFBLikeText, TRANSITION_TIME, new TweenParms().Prop("color", AlphaFade).Ease(EaseType.EaseInQuint));
 		}
 		else
 		{
-			SceneUtils.FadeSpriteRenderer((SpriteRenderer)TinkerFBLike.SpriteController.CachedSprite, 1f, 0.75f, EaseType.EaseInQuint);
-			HOTween.To(TinkerFBLikeText, 0.75f, new TweenParms().Prop("color", AlphaOne).Ease(EaseType.EaseInQuint));
+			SceneUtils.FadeSpriteRenderer((SpriteRenderer)TinkerFBLike.SpriteController.CachedSprite, 1f, TRANSITION_TIME, EaseType.EaseInQuint);
+			HOTween.To(TinkerFBLikeText, TRANSITION_TIME, new TweenParms().Prop("color", AlphaOne).Ease(EaseType.EaseInQuint));
 		}
 		if (SaveDataManager.PurchaseData.RegaliaFBLiked)
 		{
-			SceneUtils.FadeSpriteRenderer((SpriteRenderer)RegaliaFBLike.SpriteController.CachedSprite, 0.3f, 0.75f, EaseType.EaseInQuint);
-			HOTween.To(RegaliaFBLikeText, 0.75f, new TweenParms().Prop("color", AlphaFade).Ease(EaseType.EaseInQuint));
+			SceneUtils.FadeSpriteRenderer((SpriteRenderer)RegaliaFBLike.SpriteController.CachedSprite, 0.3f, TRANSITION_TIME, EaseType.EaseInQuint);
+			HOTween.To(RegaliaFBLikeText, TRANSITION_TIME, new TweenParms().Prop("color", AlphaFade).Ease(EaseType.EaseInQuint));
 		}
 		else
 		{
-			SceneUtils.FadeSpriteRenderer((SpriteRenderer)RegaliaFBLike.SpriteController.CachedSprite, 1f, 0.75f, EaseType.EaseInQuint);
-			HOTween.To(RegaliaFBLikeText, 0.75f, new TweenParms().Prop("color", AlphaOne).Ease(EaseType.EaseInQuint));
+			SceneUtils.FadeSpriteRenderer((SpriteRenderer)RegaliaFBLike.SpriteController.CachedSprite, 1f, TRANSITION_TIME, EaseType.EaseInQuint);
+			HOTween.To(RegaliaFBLikeText, TRANSITION_TIME, new TweenParms().Prop("color", AlphaOne).Ease(EaseType.EaseInQuint));
 		}
 		if (SaveDataManager.PurchaseData.ContinueUnlimitedBought)
 		{
-			SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAPUnlimitedBox.SpriteController.CachedSprite, 0.3f, 0.75f, EaseType.EaseInQuint);
-			SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAPUnlimitedIcon.CachedSprite, 0.3f, 0.75f, EaseType.EaseInQuint);
-			HOTween.To(IAPUnlimitedText, 0.75f, new TweenParms().Prop("color", AlphaFade).Ease(EaseType.EaseInQuint));
+			SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAPUnlimitedBox.SpriteController.CachedSprite, 0.3f, TRANSITION_TIME, EaseType.EaseInQuint);
+			SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAPUnlimitedIcon.CachedSprite, 0.3f, TRANSITION_TIME, EaseType.EaseInQuint);
+			HOTween.To(IAPUnlimitedText, TRANSITION_TIME, new TweenParms().Prop("color", AlphaFade).Ease(EaseType.EaseInQuint));
 		}
 		else
 		{
-			SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAPUnlimitedBox.SpriteController.CachedSprite, 1f, 0.75f, EaseType.EaseInQuint);
-			SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAPUnlimitedIcon.CachedSprite, 1f, 0.75f, EaseType.EaseInQuint);
-			HOTween.To(IAPUnlimitedText, 0.75f, new TweenParms().Prop("color", AlphaOne).Ease(EaseType.EaseInQuint));
+			SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAPUnlimitedBox.SpriteController.CachedSprite, 1f, TRANSITION_TIME, EaseType.EaseInQuint);
+			SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAPUnlimitedIcon.CachedSprite, 1f, TRANSITION_TIME, EaseType.EaseInQuint);
+			HOTween.To(IAPUnlimitedText, TRANSITION_TIME, new TweenParms().Prop("color", AlphaOne).Ease(EaseType.EaseInQuint));
 		}
 		if (SaveDataManager.PurchaseData.ContinueUnlimitedBought || SaveDataManager.PurchaseData.Continue10Bought)
 		{
-			SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAP10Box.SpriteController.CachedSprite, 0.3f, 0.75f, EaseType.EaseInQuint);
-			SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAP10Icon.CachedSprite, 0.3f, 0.75f, EaseType.EaseInQuint);
-			HOTween.To(IAP10Text, 0.75f, new TweenParms().Prop("color", AlphaFade).Ease(EaseType.EaseInQuint));
+			SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAP10Box.SpriteController.CachedSprite, 0.3f, TRANSITION_TIME, EaseType.EaseInQuint);
+			SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAP10Icon.CachedSprite, 0.3f, TRANSITION_TIME, EaseType.EaseInQuint);
+			HOTween.To(IAP10Text, TRANSITION_TIME, new TweenParms().Prop("color", AlphaFade).Ease(EaseType.EaseInQuint));
 		}
 		else
 		{
-			SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAP10Box.SpriteController.CachedSprite, 1f, 0.75f, EaseType.EaseInQuint);
-			SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAP10Icon.CachedSprite, 1f, 0.75f, EaseType.EaseInQuint);
-			HOTween.To(IAP10Text, 0.75f, new TweenParms().Prop("color", AlphaOne).Ease(EaseType.EaseInQuint));
+			SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAP10Box.SpriteController.CachedSprite, 1f, TRANSITION_TIME, EaseType.EaseInQuint);
+			SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAP10Icon.CachedSprite, 1f, TRANSITION_TIME, EaseType.EaseInQuint);
+			HOTween.To(IAP10Text, TRANSITION_TIME, new TweenParms().Prop("color", AlphaOne).Ease(EaseType.EaseInQuint));
 		}
 		if (SceneManager.LastScene == "DifficultyScene")
 		{
@@ -186,7 +186,7 @@ public class StoreSceneController : SceneController
 		}
 		MainCircle.StartFX();
 		Sequence sequence = new Sequence();
-		sequence.AppendInterval(0.75f);
+		sequence.AppendInterval(TRANSITION_TIME);
 		sequence.AppendCallback(delegate
 		{
 			for (int i = 0; i < Buttons.Length; i++)
@@ -211,11 +211,11 @@ public class StoreSceneController : SceneController
 		for (int i = 0; i < Buttons.Length; i++)
 		{
 			Buttons[i].enabled = false;
-			SceneUtils.FadeSpriteRenderer((SpriteRenderer)Buttons[i].SpriteController.CachedSprite, 0f, 0.75f, EaseType.EaseOutQuint);
+			SceneUtils.FadeSpriteRenderer((SpriteRenderer)Buttons[i].SpriteController.CachedSprite, 0f, TRANSITION_TIME, EaseType.EaseOutQuint);
 		}
 		for (int j = 0; j < Ornaments.Length; j++)
 		{
-			SceneUtils.FadeSpriteRenderer(Ornaments[j], 0f, 0.75f, EaseType.EaseOutQuint);
+			SceneUtils.FadeSpriteRenderer(Ornaments[j], 0f, TRANSITION_TIME, EaseType.EaseOutQuint);
 		}
 		DifficultyBackground.gameObject.SetActive(true);
 		INheritageFBLike.enabled = false;
@@ -223,23 +223,23 @@ public class StoreSceneController : SceneController
 		RegaliaFBLike.enabled = false;
 		IAP10Box.enabled = false;
 		IAPUnlimitedBox.enabled = false;
-		SceneUtils.FadeSpriteRenderer((SpriteRenderer)INheritageFBLike.SpriteController.CachedSprite, 0f, 0.75f, EaseType.EaseOutQuint);
-		HOTween.To(INheritageFBLikeText, 0.75f, new TweenParms().Prop("color", AlphaZero).Ease(EaseType.EaseOutQuint));
-		SceneUtils.FadeSpriteRenderer((SpriteRenderer)TinkerFBLike.SpriteController.CachedSprite, 0f, 0.75f, EaseType.EaseOutQuint);
-		HOTween.To(TinkerFBLikeText, 0.75f, new TweenParms().Prop("color", AlphaZero).Ease(EaseType.EaseOutQuint));
-		SceneUtils.FadeSpriteRenderer((SpriteRenderer)RegaliaFBLike.SpriteController.CachedSprite, 0f, 0.75f, EaseType.EaseOutQuint);
-		HOTween.To(RegaliaFBLikeText, 0.75f, new TweenParms().Prop("color", AlphaZero).Ease(EaseType.EaseOutQuint));
-		SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAPUnlimitedBox.SpriteController.CachedSprite, 0f, 0.75f, EaseType.EaseOutQuint);
-		SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAPUnlimitedIcon.CachedSprite, 0f, 0.75f, EaseType.EaseOutQuint);
-		HOTween.To(IAPUnlimitedText, 0.75f, new TweenParms().Prop("color", AlphaZero).Ease(EaseType.EaseOutQuint));
-		SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAP10Box.SpriteController.CachedSprite, 0f, 0.75f, EaseType.EaseOutQuint);
-		SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAP10Icon.CachedSprite, 0f, 0.75f, EaseType.EaseOutQuint);
-		HOTween.To(IAP10Text, 0.75f, new TweenParms().Prop("color", AlphaZero).Ease(EaseType.EaseOutQuint));
-		SceneUtils.FadeSpriteRenderer(Background, 0f, 0.75f, EaseType.EaseOutQuint);
-		SceneUtils.FadeSpriteRenderer(DifficultyBackground, 1f, 0.75f, EaseType.EaseOutQuint);
+		SceneUtils.FadeSpriteRenderer((SpriteRenderer)INheritageFBLike.SpriteController.CachedSprite, 0f, TRANSITION_TIME, EaseType.EaseOutQuint);
+		HOTween.To(INheritageFBLikeText, TRANSITION_TIME, new TweenParms().Prop("color", AlphaZero).Ease(EaseType.EaseOutQuint));
+		SceneUtils.FadeSpriteRenderer((SpriteRenderer)TinkerFBLike.SpriteController.CachedSprite, 0f, TRANSITION_TIME, EaseType.EaseOutQuint);
+		HOTween.To(TinkerFBLikeText, TRANSITION_TIME, new TweenParms().Prop("color", AlphaZero).Ease(EaseType.EaseOutQuint));
+		SceneUtils.FadeSpriteRenderer((SpriteRenderer)RegaliaFBLike.SpriteController.CachedSprite, 0f, TRANSITION_TIME, EaseType.EaseOutQuint);
+		HOTween.To(RegaliaFBLikeText, TRANSITION_TIME, new TweenParms().Prop("color", AlphaZero).Ease(EaseType.EaseOutQuint));
+		SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAPUnlimitedBox.SpriteController.CachedSprite, 0f, TRANSITION_TIME, EaseType.EaseOutQuint);
+		SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAPUnlimitedIcon.CachedSprite, 0f, TRANSITION_TIME, EaseType.EaseOutQuint);
+		HOTween.To(IAPUnlimitedText, TRANSITION_TIME, new TweenParms().Prop("color", AlphaZero).Ease(EaseType.EaseOutQuint));
+		SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAP10Box.SpriteController.CachedSprite, 0f, TRANSITION_TIME, EaseType.EaseOutQuint);
+		SceneUtils.FadeSpriteRenderer((SpriteRenderer)IAP10Icon.CachedSprite, 0f, TRANSITION_TIME, EaseType.EaseOutQuint);
+		HOTween.To(IAP10Text, TRANSITION_TIME, new TweenParms().Prop("color", AlphaZero).Ease(EaseType.EaseOutQuint));
+		SceneUtils.FadeSpriteRenderer(Background, 0f, TRANSITION_TIME, EaseType.EaseOutQuint);
+		SceneUtils.FadeSpriteRenderer(DifficultyBackground, 1f, TRANSITION_TIME, EaseType.EaseOutQuint);
 		MainCircle.StopFX();
-		SceneUtils.FadeSpriteRenderer((SpriteRenderer)MainCircle.Glow.CachedSprite, 0f, 0.75f, EaseType.EaseOutQuint);
-		MainCircle.AnimateScaleAndLoadScene("DifficultyScene", 0.75f, new Vector2(200f, 200f));
+		SceneUtils.FadeSpriteRenderer((SpriteRenderer)MainCircle.Glow.CachedSprite, 0f, TRANSITION_TIME, EaseType.EaseOutQuint);
+		MainCircle.AnimateScaleAndLoadScene("DifficultyScene", TRANSITION_TIME, new Vector2(200f, 200f));
 		SaveDataManager.SaveGeneralData();
 	}
 

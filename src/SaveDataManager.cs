@@ -112,7 +112,7 @@ public class SaveDataManager
 		return temp / (float)Instance.m_generalData.RakyanStatus.Count;
 	}
 
-	public float GetPedianlockedPercentage ()
+	public float GetPediaUnlockedPercentage ()
 	{
 		int temp = 0;
 		for (int i = 0; i < Instance.m_generalData.PediaStatus.Count; i++) {

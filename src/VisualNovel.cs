@@ -126,11 +126,8 @@ public class VisualNovel : MonoBehaviour
                     // through events.
                     if (Input.GetTouch(0).phase == TouchPhase.Ended)
                     {
-                        if (IsNextEventExists())
-                        {
-                            NextEvent();
-                        }
-                        else if (m_isGoingToWrite || Dialogues.IsTyping)
+                        // On the last event a tap only finishes its line; once written, a tap ends.
+                        if (IsNextEventExists() || m_isGoingToWrite || Dialogues.IsTyping)
                         {
                             NextEvent();
                         }

@@ -81,7 +81,7 @@ public class Boss11Bullet31 : EnemyBullet {
                 for(int i = _bullets.Count - 1; i >= 0; i--) {
                     EnemyBullet bullet = _bullets[i];
 
-                    if(!bullet.gameObject.activeInHierarchy) {
+                    if(!bullet.GO.activeInHierarchy) {
                         _bullets[i] = null;
                     } else if(!bullet.Vortexed) {
                         bullet.Direction = Vector2.zero;
@@ -119,7 +119,7 @@ public class Boss11Bullet31 : EnemyBullet {
             _angle = 0;
 
             for(int i = _bullets.Count - 1; i >= 0; i--) {
-                if(_bullets[i] != null && !_bullets[i].gameObject.activeInHierarchy) {
+                if(_bullets[i] != null && !_bullets[i].GO.activeInHierarchy) {
                     _bullets[i] = null;
                 }
 

@@ -72,6 +72,7 @@ public class Boss21Bullet21 : EnemyBullet
 
                 Vector2 direction = Player.Position - m_sprite.Position;
                 direction.Normalize();
+                m_direction = direction;
                 float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
 
                 float speed = BURST_SPEED;

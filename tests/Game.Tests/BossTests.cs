@@ -182,6 +182,40 @@ namespace Game.Tests
       Assert.DoesNotContain("Exception:", Output);
     }
 
+    /// <summary>Boss21's slowing shells (stage 3, wave 2) stop, then set off toward the ship.</summary>
+    [Fact]
+    public void Boss21ShellsSetOffTowardTheShipOnceStopped()
+    {
+      ReachWave(3, Difficulty.Hard, 2);
+      Boss21Bullet21 shell = null;
+      Assert.True(RunUntil(30, () =>
+      {
+        GameObject found = GameObject.Find("Boss21Bullet21");
+        shell = found != null ? found.GetComponent<Boss21Bullet21>() : null;
+        return shell != null && shell.Speed == 0f;
+      }));
+      Assert.True(RunUntil(2, () => shell.Speed > 0f));
+      Vector2 toShip = (Player.Position - shell.Position).normalized;
+      Assert.True(Vector2.Distance(shell.Direction, toShip) < 0.01f);
+    }
+
+    /// <summary>Boss62's wave shots (stage 12, wave 3) drop their trail more often on Hard than on Easy.</summary>
+    [Fact]
+    public void Boss62WaveShotsTrailMoreOnHardThanOnEasy()
+    {
+      float[] trailsPerShot = new float[2];
+      Difficulty[] difficulties = { Difficulty.Easy, Difficulty.Hard };
+      for (int i = 0; i < 2; i++)
+      {
+        Engine.Reset();
+        ReachWave(12, difficulties[i], 3);
+        Assert.True(RunUntil(30, () => RGPoolManager.ActiveInstanceCount("Boss62Bullet311") > 0));
+        RunUntil(0.5f, () => false);
+        trailsPerShot[i] = (float)RGPoolManager.ActiveInstanceCount("Boss62Bullet312") / RGPoolManager.ActiveInstanceCount("Boss62Bullet311");
+      }
+      Assert.True(trailsPerShot[1] > 2 * trailsPerShot[0]);
+    }
+
     /// <summary>Boss62's pattern-22 lasers (stage 12, wave 2) go with the wave: none is left 1.5 s into wave 3.</summary>
     [Fact]
     public void Boss62Pattern22LasersGoWithTheirWave()

@@ -61,7 +61,7 @@ public class Boss62Bullet311 : EnemyBullet {
 		{
 			TRAIL_INTERVAL = 0.25f;
 		}
-		else if (SaveDataManager.GeneralData.CurrentDifficulty == Difficulty.Hard)
+		else if (SaveDataManager.GeneralData.CurrentDifficulty == Difficulty.Easy)
 		{
 			TRAIL_INTERVAL = 0.4f;
 		}

@@ -12,7 +12,7 @@ public class RGSoundClip : MonoBehaviour {
 	protected GameObject m_cachedGameobject;
 	private float m_volume;
 	protected bool m_loop;
-	private bool m_paused;
+	protected bool m_paused;
 	
 	// Fade utilities
 	private float m_targetFadeVolume;   // the volume when fading is over
@@ -82,6 +82,7 @@ public class RGSoundClip : MonoBehaviour {
 					m_onFadeFinished();
 					m_onFadeFinished = null;
 				}
+				if (m_cleanUpOnFadeOut) Stop(true);
 			}
 		} else {
 			enabled = false;
@@ -137,7 +138,7 @@ public class RGSoundClip : MonoBehaviour {
 	    // reported up to a quarter second late.
 	    yield return new WaitForSeconds(m_source.clip.length);
 	    while (true) {
-	        if (!IsPlaying()) {
+	        if (!IsPlaying() && !m_paused) {
 	            Stop(false);
 				if (m_onFinishedPlaying != null) {
 					m_onFinishedPlaying();
@@ -171,10 +172,12 @@ public class RGSoundClip : MonoBehaviour {
 	
 	public void FadeOut(float time, bool cleanUp) {
 		FadeTo(time, 0.0f, null);
+		m_cleanUpOnFadeOut = cleanUp;
 	}
 	
 	public void FadeOut(float time, bool cleanUp, SoundManagerDelegate onFadeFinished) {
 		FadeTo(time, 0.0f, onFadeFinished);
+		m_cleanUpOnFadeOut = cleanUp;
 	}
 	
 	public void FadeTo(float time, float volume, SoundManagerDelegate onFadeFinished) {
@@ -194,6 +197,7 @@ public class RGSoundClip : MonoBehaviour {
 		// Callbacks are combined with +=, so callbacks from earlier unfinished fades stay attached
 		// and fire together.
 		m_onFadeFinished += onFadeFinished; 
+		m_cleanUpOnFadeOut = false;
 		
 		m_targetFadeVolume = to;
 		// Example: from 0.2 to 0.8 over 3 s gives a speed of 0.2 volume per second.

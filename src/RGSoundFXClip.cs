@@ -31,7 +31,7 @@ public class RGSoundFXClip : RGSoundClip {
 	protected override System.Collections.IEnumerator CheckIsPlaying() {
 	    yield return new WaitForSeconds(m_source.clip.length);
 	    while (true) {
-	        if (!IsPlaying()) {
+	        if (!IsPlaying() && !m_paused) {
 	            // On a natural finish, one-shot clips destroy themselves and pooled clips go back
 	            // to their pool.
 	            Stop(IsOneShot);

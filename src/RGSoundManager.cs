@@ -346,7 +346,7 @@ public class RGSoundManager : MonoBehaviour {
 	private static void _crossFade(float volume) {
 		Instance.m_isCrossFading = true;
 		// Only the new track's fade ends the cross-fade: both fades take the same time.
-		Instance.m_BGM.FadeOut(Instance.m_crossFadeDuration, true);
+		Instance.m_BGM.FadeOut(Instance.m_crossFadeDuration, false);
 		Instance.m_newBGM.FadeTo(Instance.m_crossFadeDuration, volume, _onCrossFadeFinish);
 	}
 	

@@ -459,6 +459,25 @@ namespace Game.Tests
       RGSoundManager.FadeBackgroundMusicOut(0.5f, false, () => faded = true);
       Engine.Run(1f);
       Assert.True(faded);
+      Assert.NotNull(GameObject.Find("Third - BGM"));
+
+      RGSoundManager.PlayBackgroundMusic("Fourth", 1f, true);
+      RGSoundManager.FadeBackgroundMusicOut(0.5f, true);
+      Engine.Run(1f);
+      Assert.Null(GameObject.Find("Fourth - BGM"));
+    }
+
+    [Fact]
+    public void APausedSoundEffectFinishesOnlyAfterItIsResumed()
+    {
+      bool finished = false;
+      RGSoundManager.PlaySFXOneShot("Roar", 1f, () => finished = true);
+      RGSoundManager.PauseAllSFX();
+      Engine.Run(2f);
+      Assert.False(finished);
+      RGSoundManager.ResumeAllSFX();
+      Engine.Run(2f);
+      Assert.True(finished);
     }
     #endregion
   }

@@ -264,6 +264,7 @@ public class LaserBulletContainer: MonoBehaviour
     {
         _infiniteLife = false;
         _laserLife = 5f;
+        _travelAngle = 90.0f;
         _infiniteRotate = false;
         m_boxCollider.enabled = false;
     }

@@ -345,7 +345,8 @@ public class RGSoundManager : MonoBehaviour {
 	
 	private static void _crossFade(float volume) {
 		Instance.m_isCrossFading = true;
-		// Only the new track's fade ends the cross-fade: both fades take the same time.
+		// Only the new track's fade ends the cross-fade, and its finish stops and removes the old
+		// track, so the old track's fade does no cleanup of its own: both fades take the same time.
 		Instance.m_BGM.FadeOut(Instance.m_crossFadeDuration, false);
 		Instance.m_newBGM.FadeTo(Instance.m_crossFadeDuration, volume, _onCrossFadeFinish);
 	}
